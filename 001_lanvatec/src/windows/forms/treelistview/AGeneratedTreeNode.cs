@@ -1,0 +1,42 @@
+using System;
+using System.Collections;
+using System.Windows.Forms;
+
+namespace lanvatec.windows.forms.treelistview
+{
+	public delegate void onUpdateNeeded( AGeneratedTreeNode node );
+
+	/// <summary>
+	/// Summary description for AGeneratedTreeNode.
+	/// </summary>
+	[Serializable]
+	public abstract class AGeneratedTreeNode : TreeNode
+	{
+		private onUpdateNeeded h;
+		public event onUpdateNeeded needUpdate
+		{
+			// Synchronized accessors serialize subscribe and unsubscribe on this instance.
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+			add { h += value; }
+			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+			remove{ h-= value;}
+		}
+
+		public AGeneratedTreeNode( string name, int imageIndex ) : base( name, imageIndex, imageIndex )
+		{
+		}
+		
+		public abstract IEnumerator getItems();
+
+		public abstract void hook();
+
+		public abstract void unhook();
+
+		protected void sendUpdateEvent()
+		{
+			if( h != null )
+				h( this );
+		}
+
+	}
+}
