@@ -4,11 +4,8 @@ using lanvatec.threading;
 using personal.media;
 using lanvatec.windows.forms.treelistview;
 using lanvatec.windows.forms.playercontrol;
-using lanvatec.collections.xml;
-using lanvatec.player.playlist;
 using lanvatec.collections.tree;
 using lanvatec.util;
-using lanvatec.net.radio.shoutcast;
 using personal.collections.tree;
 using System.Windows.Forms;
 using System.Reflection;
@@ -25,6 +22,10 @@ namespace lanvatec
 		public static bool ON_MOVE_REMOVE_FROM_CHILDS = true;
 		public static bool ON_REMOVE_REMOVE_FROM_CHILDS = true;
 		public static bool PARENT_ACTIVE_STATE_AFFECTS_CHILDREN = false;
+		public static bool CHECK_UNCHECK_INTERNAL_ONLY
+		{
+			get { return !PARENT_ACTIVE_STATE_AFFECTS_CHILDREN; }
+		}
 
 		/// <summary>
 		/// These three extension lists must list the same types. The last one uses the file dialog

@@ -5,17 +5,13 @@ namespace lanvatec
 	using System.Windows.Forms;
 	using System.Runtime.Serialization.Formatters.Binary;
 
-	using lanvatec.playlist.save;
 
 	using lanvatec.player;
 	using lanvatec.player.mp3;
-	using lanvatec.player.playlist;
 
 	using lanvatec.collections.tree;
 	using lanvatec.util;
-	using lanvatec.system.io;
 
-	using personal.log;
 	using personal.io.filesystemwatcher;
 	using personal.collections.tree;
 

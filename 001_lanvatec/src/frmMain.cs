@@ -11,6 +11,7 @@ using personal.drawing;
 using personal.io.filesystemwatcher;
 using lanvatec.windows.forms.treelistview;
 using lanvatec.util;
+using TreeNode = System.Windows.Forms.TreeNode;
 
 namespace lanvatec
 {

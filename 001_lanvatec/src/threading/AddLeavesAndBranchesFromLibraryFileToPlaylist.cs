@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections;
 using personal.collections.tree;
-using lanvatec.io.parser;
 using lanvatec.io.fileinfo.mp3;
 using lanvatec.player.mp3;
 using lanvatec.util;
@@ -10,7 +9,6 @@ using lanvatec.collections.tree;
 using lanvatec.windows.forms;
 
 using lanvatec.windows.forms.treelistview;
-using personal.threading;
 namespace lanvatec.threading
 {
 	/// <summary>

@@ -12,7 +12,6 @@ using personal.io.fileinfo.mp3;
 
 using lanvatec.player.mp3;
 
-using personal.log;
 
 namespace lanvatec.threading
 {

@@ -1,7 +1,6 @@
 using System;
 using lanvatec.util;
 using System.Drawing;
-using personal.net;
 
 namespace lanvatec.threading
 {

@@ -7,7 +7,6 @@ using personal.collections.tree;
 using lanvatec;
 using lanvatec.collections.tree;
 using lanvatec.windows.forms.treelistview;
-using lanvatec.util.sorter;
 
 namespace lanvatec.threading
 {

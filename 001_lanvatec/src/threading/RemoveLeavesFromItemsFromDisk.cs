@@ -1,15 +1,11 @@
 using System.IO;
 using System.Collections;
 
-using lanvatec.preference.view.tabs;
-using lanvatec.player.playlist;
 using lanvatec.windows.forms.treelistview;
 using lanvatec.collections.tree;
 
 using personal.io.fileinfo.mp3;
-using personal.util;
 using personal.collections.tree;
-using personal.log;
 
 namespace lanvatec.threading
 {

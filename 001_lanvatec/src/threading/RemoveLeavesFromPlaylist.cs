@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using lanvatec.collections.tree;
-using lanvatec.workspace;
 
 namespace lanvatec.threading
 {

@@ -14,7 +14,7 @@ namespace personal.win32
 		private const short WM_COPYDATA = 74;
 
 		[DllImport("user32", EntryPoint="SendMessageA")]
-		private static extern int SendMessage(int Hwnd, int wMsg, int wParam, int lParam);
+		private static extern int SendMessage(int Hwnd, int wMsg, int wParam, IntPtr lParam);
 
 		[DllImport("user32", EntryPoint="FindWindowExA")]
 		private static extern int FindWindowEx(int hWnd1, int hWnd2, string lpsz1, string lpsz2);
@@ -29,7 +29,7 @@ namespace personal.win32
 		{
 			public int dwData;
 			public int cbData;
-			public int lpData;
+			public IntPtr lpData;
 		} 
 
 		private COPYDATASTRUCT data;
@@ -52,10 +52,10 @@ namespace personal.win32
 		/// Pins the object only long enough to read its address and then frees the handle, so the
 		/// returned address may no longer point at the object when it is used.
 		/// </summary>
-		private int VarPtr(Object e)
+		private IntPtr VarPtr(Object e)
 		{
 			System.Runtime.InteropServices.GCHandle GC = System.Runtime.InteropServices.GCHandle.Alloc(e, System.Runtime.InteropServices.GCHandleType.Pinned);        
-			int res = GC.AddrOfPinnedObject().ToInt32();        
+			IntPtr res = GC.AddrOfPinnedObject();        
 			GC.Free();        
 			return res;
 		}

@@ -5,7 +5,6 @@ namespace lanvatec.collections.tree
 
 	using personal.io.fileinfo.mp3;
 	using personal.collections.tree;
-	using personal.log;
 	
 	/// <summary>
 	/// Summary description for MP3Item.
@@ -21,6 +20,11 @@ namespace lanvatec.collections.tree
 		public const int							STATE_CORRUPTED				= 2;
 
 		public const int							CHANGED_COUNT_EVENT			= 1;
+
+		/// <summary>
+		/// How a song stands for play; only NOT_QUEUED_NOT_PLAYED (a valid song) is picked at random.
+		/// </summary>
+		public enum STATES { NOT_QUEUED_NOT_PLAYED = STATE_VALID, QUEUED, NOT_QUEUED_PLAYED }
 
 		private string								_fileExtension				= null;
 		private string								_fileName					= null;
@@ -228,4 +232,10 @@ namespace lanvatec.collections.tree
 			}
 		}
 	}
+
+	/// <summary>
+	/// Change types a content change event carries besides 0 (a plain change) and
+	/// MP3Item.CHANGED_COUNT_EVENT.
+	/// </summary>
+	public enum ChangeTypes { IDChange = 2 }
 }

@@ -5,7 +5,6 @@ using _Hashtable = System.Collections.Hashtable;
 
 using personal.io;
 using personal.io.filesystemwatcher;
-using personal.util.randomnumbergenerator;
 using personal.collections.tree;
 using personal.collections.hashtables;
 

@@ -1,8 +1,6 @@
 using System;
-using personal.dotnet;
 using personal.media;
 using lanvatec.collections.tree;
-using lanvatec.configuration;
 using System.Windows.Forms;
 
 namespace lanvatec.player.mp3

@@ -31,6 +31,7 @@ namespace lanvatec.util.picker
 			_pickerUser.queueChanged += new onQueueChanged(listener.onQueueChanged);			
 		}
 		public void unhookFromQueue(IPickerUserListener listener) {
+			_pickerUser.queueChanged -= new onQueueChanged(listener.onQueueChanged);
 		}
 		public bool isRandom {
 			get {

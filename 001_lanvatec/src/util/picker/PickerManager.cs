@@ -1,10 +1,6 @@
-using lanvatec.collections.queues;
 
 using lanvatec.collections.tree;
-using lanvatec.collections.queues.music;
 using lanvatec.player.mp3;
-using lanvatec.util.picker.strategy;
-using personal.util.randomnumbergenerator;
 
 namespace lanvatec.util.picker
 {

@@ -4,13 +4,11 @@ using System.Windows.Forms;
 
 namespace lanvatec.windows.forms.treelistview
 {
-	public delegate void onUpdateNeeded( AGeneratedTreeNode node );
-
 	/// <summary>
 	/// Summary description for AGeneratedTreeNode.
 	/// </summary>
 	[Serializable]
-	public abstract class AGeneratedTreeNode : TreeNode
+	public abstract class AGeneratedTreeNode : System.Windows.Forms.TreeNode
 	{
 		private onUpdateNeeded h;
 		public event onUpdateNeeded needUpdate

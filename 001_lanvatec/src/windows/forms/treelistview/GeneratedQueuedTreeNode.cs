@@ -2,7 +2,6 @@ using System.Collections;
 
 using lanvatec.player.mp3;
 using lanvatec.collections.tree;
-using lanvatec.configuration;
 using lanvatec.util.picker;
 
 namespace lanvatec.windows.forms.treelistview

@@ -13,7 +13,7 @@ namespace lanvatec.windows.forms.treelistview {
 	/// Updates playlist information
 	/// </summary>
 	[Serializable()]
-	public sealed class PlaylistTreeNode : TreeNode {
+	public sealed class PlaylistTreeNode : System.Windows.Forms.TreeNode {
 		private Branch _branch;
 		private int _count;
 		private string _innername;

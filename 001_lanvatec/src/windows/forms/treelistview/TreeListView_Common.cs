@@ -22,4 +22,9 @@ namespace lanvatec.windows.forms.treelistview
 		public const int LISTVIEW_MP3ITEM_CORRUPTED			= 1;
 		public const int LISTVIEW_MP3ITEM_MISSING			= 2;
 	}
+
+	/// <summary>
+	/// Column indexes past the ID3TAG fields, as in Common.LISTVIEW_SHOWN_COLUMNS.
+	/// </summary>
+	public enum LISTVIEW_COLUMN_NAMES { PLAYCOUNTINDEX = 13, DURATION, QUEUEINDEX, FILENAME }
 }

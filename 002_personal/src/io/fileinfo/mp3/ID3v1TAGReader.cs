@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.IO;
 using personal.io.fileinfo.mp3;
-using personal.io.fileinfo.mp3.tag.id3;
 
 namespace personal.io.fileinfo.mp3
 {

@@ -8,7 +8,7 @@ namespace personal.io.fileinfo.mp3
     /// reachable through GetFrameData and SetFrameData.
     /// </summary>
     [Serializable]
-    public class ID3v2TAG
+    public partial class ID3v2TAG
     {
         #region propreties
         public string Album { get { return GetFrameData(ID3v2TAG.AlbumTag); } set { SetFrameData(ID3v2TAG.AlbumTag, value); } }
