@@ -1,6 +1,7 @@
 using System.IO;
 using System.Windows.Forms;
 using lanvatec.collections.tree;
+using lanvatec.io.fileinfo.mp3;
 using lanvatec.util.picker;
 using lanvatec.windows.forms.treelistview;
 using personal.collections.tree;
@@ -27,11 +28,29 @@ namespace lanvatec.Tests
 			return view;
 		}
 
+		/// <summary>
+		/// Unhooks the generated nodes from the player and the picker, as frmMain's next
+		/// CreateGeneratedPlaylists would, so a closed view gets no more events.
+		/// </summary>
+		internal static void Close(TreeListView view)
+		{
+			foreach (System.Windows.Forms.TreeNode node in view.treeView.Nodes)
+				if (node is AGeneratedTreeNode)
+					((AGeneratedTreeNode) node).unhook();
+		}
+
 		internal static Leaf Song(string folder, string name, Branch playlist)
 		{
-			string path = Songs.Mp3(Path.Combine(folder, name + ".mp3"), 1, "Artist " + name, "Title " + name, "Album", null);
+			return Song(folder, name, playlist, 5);
+		}
+
+		internal static Leaf Song(string folder, string name, Branch playlist, double seconds)
+		{
+			string path = Songs.Mp3(Path.Combine(folder, name + ".mp3"), seconds, "Artist " + name, "Title " + name, "Album", null);
 			MP3Item mp3 = new MP3Item(path);
-			mp3.id3 = new personal.io.fileinfo.mp3.ID3TAG(null, null);
+			mp3.duration = seconds;
+			ID3TAGOperationWrapper.getInstance().readID3v1TAG(mp3);
+			ID3TAGOperationWrapper.getInstance().readID3v2TAG(mp3);
 			Leaf leaf = new Leaf(path, mp3);
 			MediaLibrary.Tree.addLeaf(new Leaf[] { leaf }, playlist);
 			return MediaLibrary.Tree.getLeaf(path);
@@ -75,6 +94,7 @@ namespace lanvatec.Tests
 
 				view.CreateGeneratedPlaylists();
 				Assert.Equal(5, view.treeView.Nodes.Count);
+				Close(view);
 			}
 		}
 	}

@@ -81,9 +81,10 @@ namespace personal.media {
         public void runTimeThread() {
             while (!suspended) {
                 if ( (this.oAudio !=null) && (!this.oAudio.Disposed) ) {
-                  // While the flag stays set, ended is raised again on every 100 ms tick until
-                  // Play or Stop clears it.
+                  // ended is raised once: the flag is cleared first, or each 100 ms tick until a
+                  // listener has loaded the next song would end that song too.
                   if (this.isMediaEnded) {
+                    this.isMediaEnded = false;
                     if (ended!=null) {
                         ended(_loadedFileName);
                     }

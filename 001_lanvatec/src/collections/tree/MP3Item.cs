@@ -32,7 +32,7 @@ namespace lanvatec.collections.tree
 		private string								_name;
 		private double								_duration;
 		private int									_playCount					= 0;
-		private ID3TAG								_id3;
+		private ID3TAG								_id3						= new ID3TAG(null, null);
 		private ID3v1TAG							_id3v1; 
 		private ID3v2TAG							_id3v2;
 		private int									_state						= STATE_VALID;
@@ -75,7 +75,7 @@ namespace lanvatec.collections.tree
 			object[] temp = (object[])info.GetValue("values", typeof(object[]));
 
 			// Indices must match GetObjectData's 13 slots exactly. _name is not stored, so it is
-			// null after deserialization. _queue and _lastPlayed come back as 0.
+			// taken from the file name again. _queue and _lastPlayed come back as 0.
 			_fileExtension			= (string)temp[0];				
 			_filePath				= (string)temp[1];				
 			_fileName				= (string)temp[2];				
@@ -89,6 +89,7 @@ namespace lanvatec.collections.tree
 			_dateModifiedDate		= (DateTime)temp[10];
 			_rating					= (double)temp[11];
 			_state					= (int)temp[12];
+			_name					= _fileName;
 		}
 
 		public void GetObjectData(System.Runtime.Serialization.SerializationInfo info,

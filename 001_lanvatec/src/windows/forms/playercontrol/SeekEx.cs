@@ -339,8 +339,9 @@ namespace lanvatec.windows.forms.playercontrol
 			}
 			
 
-			// Marks the song state by error kind and then skips to the next song, so playback
-			// continues.
+			// Marks the song that failed to load by error kind and then skips to the next song,
+			// so playback continues.
+			mp3 = MP3PlayerWrapper.getInstance().Current;
 			if (error.Equals("Corrupted"))
 				mp3.state = 2;
 			else if (error.Equals("Missing"))

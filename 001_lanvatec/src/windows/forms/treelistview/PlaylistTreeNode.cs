@@ -163,7 +163,7 @@ namespace lanvatec.windows.forms.treelistview {
 			if (_treeListView.treeView.InvokeRequired) {
 				_treeListView.treeView.BeginInvoke(new OnRenameBranch(branchRenamed), new object[] { b });
 			} else {
-				Text = b.Name;
+				InnerName = b.Name;
 			}
 		}
 
@@ -172,11 +172,12 @@ namespace lanvatec.windows.forms.treelistview {
 				_treeListView.treeView.BeginInvoke(new OnAddLeaf(leafAdded), new object[] { leaves, parent });
 				return;
 			} else {
-				PlaylistTreeNode current = (PlaylistTreeNode) _treeListView.treeView.SelectedNode;
-				Branch b = current.branch;
+				// A generated node may be selected: its list does not show this branch's songs.
+				PlaylistTreeNode current = _treeListView.treeView.SelectedNode as PlaylistTreeNode;
+				Branch b = current == null ? null : current.branch;
 				// Only the list view for the selected playlist or one of its ancestors shows these
 				// songs; other nodes only update their counts.
-				if (_branch == b || _branch.isChildOf(b)) {
+				if (b != null && (_branch == b || _branch.isChildOf(b))) {
 					ListView.BeginUpdate();
 					IList list = new ArrayList();
 					foreach (Leaf leaf in leaves) {
@@ -198,9 +199,10 @@ namespace lanvatec.windows.forms.treelistview {
 				_treeListView.treeView.BeginInvoke(new OnRemoveLeaf(leafRemoved), new object[] { leaves, parent });
 				return;
 			} else {
-				PlaylistTreeNode current = (PlaylistTreeNode) _treeListView.treeView.SelectedNode;
-				Branch b = current.branch;
-				if (_branch == b || _branch.isChildOf(b)) {
+				// A generated node may be selected: its list does not show this branch's songs.
+				PlaylistTreeNode current = _treeListView.treeView.SelectedNode as PlaylistTreeNode;
+				Branch b = current == null ? null : current.branch;
+				if (b != null && (_branch == b || _branch.isChildOf(b))) {
 					IList list = new ArrayList();
 					foreach (Leaf leaf in leaves) {
 						// A count of zero means the leaf is no longer anywhere under the selected
