@@ -677,14 +677,14 @@ namespace lanvatec
 		/// </summary>
 		private void LoadSkin()
 		{
-            string s1 = System.IO.Path.Combine(Application.StartupPath, "media\\template_5.png");
-            string s2 = System.IO.Path.Combine(Application.StartupPath, "media\\template_3.png");
-            string s3 = System.IO.Path.Combine(Application.StartupPath, "media\\template_7.png");
-            string s4 = System.IO.Path.Combine(Application.StartupPath, "media\\folder.png");
-            string s5 = System.IO.Path.Combine(Application.StartupPath, "media\\queue.png");
-            string s6 = System.IO.Path.Combine(Application.StartupPath, "media\\recently_added.png");
-            string s7 = System.IO.Path.Combine(Application.StartupPath, "media\\recently_played.png");
-            string s8 = System.IO.Path.Combine(Application.StartupPath, "media\\favorites.png");
+            string s1 = System.IO.Path.Combine(Application.StartupPath, "media/template_5.png");
+            string s2 = System.IO.Path.Combine(Application.StartupPath, "media/template_3.png");
+            string s3 = System.IO.Path.Combine(Application.StartupPath, "media/template_7.png");
+            string s4 = System.IO.Path.Combine(Application.StartupPath, "media/folder.png");
+            string s5 = System.IO.Path.Combine(Application.StartupPath, "media/queue.png");
+            string s6 = System.IO.Path.Combine(Application.StartupPath, "media/recently_added.png");
+            string s7 = System.IO.Path.Combine(Application.StartupPath, "media/recently_played.png");
+            string s8 = System.IO.Path.Combine(Application.StartupPath, "media/favorites.png");
 
             // Each image is drawn onto a bitmap cleared to the list background, so transparent
             // pixels show that color in the image lists. Images are added in the order below, so
@@ -767,102 +767,102 @@ namespace lanvatec
             }
 
             //Bar_Background
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_14.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_14.png")))
             {
-                DrawingPool.getInstance().setObject("Bar_Background", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_14.png")));
+                DrawingPool.getInstance().setObject("Bar_Background", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_14.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_12.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_12.png")))
             {
-                DrawingPool.getInstance().setObject("Bar_Background_Left", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_12.png")));
+                DrawingPool.getInstance().setObject("Bar_Background_Left", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_12.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_17.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_17.png")))
             {
-                DrawingPool.getInstance().setObject("Bar_Background_Right", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_17.png")));
+                DrawingPool.getInstance().setObject("Bar_Background_Right", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_17.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_23.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_23.png")))
             {
-                DrawingPool.getInstance().setObject("Pointer", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_23.png")));
+                DrawingPool.getInstance().setObject("Pointer", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_23.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_26.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_26.png")))
             {
-                DrawingPool.getInstance().setObject("Pointer_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_26.png")));
+                DrawingPool.getInstance().setObject("Pointer_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_26.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_28.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_28.png")))
             {
-                DrawingPool.getInstance().setObject("Pointer_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_28.png")));
+                DrawingPool.getInstance().setObject("Pointer_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_28.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_31.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_31.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Previous", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_31.png")));
+                DrawingPool.getInstance().setObject("Operation_Previous", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_31.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_32.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_32.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Stop", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_32.png")));
+                DrawingPool.getInstance().setObject("Operation_Stop", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_32.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_33.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_33.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Play", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_33.png")));
+                DrawingPool.getInstance().setObject("Operation_Play", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_33.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_34.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_34.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Pause", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_34.png")));
+                DrawingPool.getInstance().setObject("Operation_Pause", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_34.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_35.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_35.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Next", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_35.png")));
+                DrawingPool.getInstance().setObject("Operation_Next", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_35.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_37.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_37.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Previous_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_37.png")));
+                DrawingPool.getInstance().setObject("Operation_Previous_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_37.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_38.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_38.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Stop_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_38.png")));
+                DrawingPool.getInstance().setObject("Operation_Stop_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_38.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_39.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_39.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Play_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_39.png")));
+                DrawingPool.getInstance().setObject("Operation_Play_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_39.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_40.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_40.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Pause_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_40.png")));
+                DrawingPool.getInstance().setObject("Operation_Pause_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_40.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_41.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_41.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Next_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_41.png")));
+                DrawingPool.getInstance().setObject("Operation_Next_Pressed", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_41.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_42.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_42.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Previous_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_42.png")));
+                DrawingPool.getInstance().setObject("Operation_Previous_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_42.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_43.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_43.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Stop_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_43.png")));
+                DrawingPool.getInstance().setObject("Operation_Stop_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_43.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_44.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_44.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Play_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_44.png")));
+                DrawingPool.getInstance().setObject("Operation_Play_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_44.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_45.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_45.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Pause_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_45.png")));
+                DrawingPool.getInstance().setObject("Operation_Pause_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_45.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_46.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_46.png")))
             {
-                DrawingPool.getInstance().setObject("Operation_Next_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_46.png")));
+                DrawingPool.getInstance().setObject("Operation_Next_Over", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_46.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_48.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_48.png")))
             {
-                DrawingPool.getInstance().setObject("Volume", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_48.png")));
+                DrawingPool.getInstance().setObject("Volume", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_48.png")));
             }
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_50.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_50.png")))
             {
-                DrawingPool.getInstance().setObject("Balance", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_50.png")));
+                DrawingPool.getInstance().setObject("Balance", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_50.png")));
             }
 
-            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media\\template_52.png")))
+            if (System.IO.File.Exists(System.IO.Path.Combine(Application.StartupPath, "media/template_52.png")))
             {
-                DrawingPool.getInstance().setObject("No_Album_Cover", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media\\template_52.png")));
+                DrawingPool.getInstance().setObject("No_Album_Cover", Image.FromFile(System.IO.Path.Combine(Application.StartupPath,"media/template_52.png")));
             }
 
 
