@@ -97,5 +97,30 @@ namespace lanvatec.Tests
 				Close(view);
 			}
 		}
+	
+		[Fact]
+		public void PreferencesApplyTheCheckBoxesAndTheTreeNamesFollow()
+		{
+			MediaLibrary.Tree.clear();
+			Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST = true;
+			Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP = false;
+			using (Form form = new Form())
+			using (frmOptions options = new frmOptions())
+			{
+				TreeListView view = Library(form);
+				options.Show();
+				((Button) options.Controls.Find("butSelectAll", false)[0]).PerformClick();
+				((CheckBox) options.Controls.Find("cbShowNumberOfSongsInPlaylist", false)[0]).Checked = false;
+				((Button) options.Controls.Find("butApply", false)[0]).PerformClick();
+
+				Assert.True(Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP);
+				Assert.False(Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST);
+				view.updateTreeViewNames();
+				Assert.Equal("Library", view.treeView.Nodes[0].Text);
+				Close(view);
+			}
+			Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST = true;
+			Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP = false;
+		}
 	}
 }
