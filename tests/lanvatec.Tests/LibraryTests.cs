@@ -223,9 +223,19 @@ namespace lanvatec.Tests
 			try
 			{
 				string copy = Path.Combine(folder, "new.mp3");
-				File.Copy(outside, copy);
+				byte[] song = File.ReadAllBytes(outside);
+				using (FileStream stream = File.Create(copy))
+				{
+					// A copy that takes a while: the song is read once it is whole.
+					stream.Write(song, 0, 100);
+					stream.Flush();
+					Thread.Sleep(100);
+					stream.Write(song, 100, song.Length - 100);
+				}
 				WaitFor(() => MediaLibrary.Tree.getLeavesCount(watched) == 1);
-				Assert.Equal("Watched Artist", Mp3(MediaLibrary.Tree.getLeaf(copy)).id3.Artist);
+				MP3Item created = Mp3(MediaLibrary.Tree.getLeaf(copy));
+				Assert.Equal("Watched Artist", created.id3.Artist);
+				Assert.InRange(created.duration, 0.9, 1.1);
 				File.Delete(copy);
 				WaitFor(() => MediaLibrary.Tree.getLeavesCount(watched) == 0);
 			}
@@ -290,9 +300,11 @@ namespace lanvatec.Tests
 		{
 			string folder = Songs.Folder();
 			MediaLibrary.Tree.clear();
-			Playlist rock = Add("Rock", MediaLibrary.Tree.getRoot());
+			Branch root = MediaLibrary.Tree.getRoot();
+			Playlist rock = Add("Rock", root);
 			Leaf kept = TreeListViewTests.Song(folder, "kept", rock);
-			Leaf gone = TreeListViewTests.Song(folder, "gone", rock);
+			Leaf gone = TreeListViewTests.Song(folder, "gone", root);
+			MediaLibrary.Tree.addLeaf(new Leaf[] { gone }, rock);
 			File.Delete(Mp3(gone).filePath);
 			using (frmCleanLibrary clean = new frmCleanLibrary())
 			{
@@ -301,7 +313,33 @@ namespace lanvatec.Tests
 				WaitFor(() => MediaLibrary.Tree.getLeavesCount() == 1);
 			}
 			Assert.Same(kept, MediaLibrary.Tree.getLeaf(Mp3(kept).filePath));
+			Assert.False(root.hasLeaf(gone));
 			Assert.False(rock.hasLeaf(gone));
+		}
+
+		[Fact]
+		public void SongDeletedFromDiskLeavesLibraryAndItsPlaylists()
+		{
+			string folder = Songs.Folder();
+			MediaLibrary.Tree.clear();
+			Branch root = MediaLibrary.Tree.getRoot();
+			Playlist rock = Add("Rock", root);
+			Leaf a = TreeListViewTests.Song(folder, "a", root);
+			MediaLibrary.Tree.addLeaf(new Leaf[] { a }, rock);
+			TreeListViewTests.Song(folder, "b", root);
+			using (Form form = new Form())
+			{
+				TreeListView view = TreeListViewTests.Library(form);
+				view.treeView.SelectedNode = view.treeView.Nodes[0];
+				Assert.Equal(2, view.listView.Items.Count);
+
+				new RemoveLeavesFromItemsFromDisk(new ArrayList(new object[] { ListViewItemFactory.getInstance().getItem(a) }), "Delete").start();
+				WaitFor(() => view.listView.Items.Count == 1 && view.treeView.Nodes[0].Text == "Library (1)");
+				Assert.False(File.Exists(Mp3(a).filePath));
+				Assert.False(rock.hasLeaf(a));
+				Assert.Null(MediaLibrary.Tree.getLeaf(Mp3(a).filePath));
+				TreeListViewTests.Close(view);
+			}
 		}
 
 		[Fact]

@@ -23,12 +23,13 @@ namespace lanvatec.threading
 
 
 		/// <summary>
-		/// Only the files are deleted; the leaves stay in the tree. Every item must be a
+		/// The files are deleted, then their leaves are removed from the tree. Every item must be a
 		/// ListViewItem whose leaf content is an MP3Item, or the cast throws. An exception from
 		/// File.Delete stops the rest of the list.
 		/// </summary>
 		protected override void performThreadAction()
 		{
+			ArrayList leaves = new ArrayList();
 			foreach(ListViewItem item in _listOfItemsToRemove)
 			{
 				Leaf leaf = item.leaf;
@@ -36,6 +37,11 @@ namespace lanvatec.threading
 				MP3Item song = (MP3Item)leaf.Content;
 
 				System.IO.File.Delete(song.filePath);
+				leaves.Add(leaf);
+			}
+			lock(MediaLibrary.Tree)
+			{
+				MediaLibrary.Tree.removeLeaf(leaves);
 			}
 		}
 	}

@@ -10,6 +10,7 @@ using personal.collections.hashtables;
 
 using lanvatec.io.filelister;
 using lanvatec.io.fileinfo.mp3;
+using lanvatec.player.mp3;
 
 namespace lanvatec.collections.tree
 {
@@ -120,6 +121,7 @@ namespace lanvatec.collections.tree
 					ID3TAGOperationWrapper.getInstance().readID3v1TAG(mp3Item);
 					ID3TAGOperationWrapper.getInstance().readID3v2TAG(mp3Item);
 				}
+				mp3Item.duration = MP3PlayerWrapper.getInstance().getDuration(filePath);
 				Leaf mp3itemLeaf = new Leaf(filePath, mp3Item);
 				MediaLibrary.Tree.addLeaf(mp3itemLeaf, this);
 			} 

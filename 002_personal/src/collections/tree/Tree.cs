@@ -351,13 +351,13 @@ namespace personal.collections.tree
 		}
 
 		/// <summary>
-		/// Removes the leaves from every registered branch and from the tree. The root is not in
-		/// _branches, so leaves held directly by the root stay attached to it.
+		/// Removes the leaves from the root, from every registered branch and from the tree.
 		/// </summary>
 		public void removeLeaf(IList leaves)
 		{
 			if (leaves.Count != 0)
 			{
+				_root.removeLeaf(leaves);
 				foreach (Branch branch in _branches)
 				{
 					branch.removeLeaf(leaves);

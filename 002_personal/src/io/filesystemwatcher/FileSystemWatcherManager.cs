@@ -249,9 +249,10 @@ namespace personal.io.filesystemwatcher
         {
             if (isFileSupported(e.FullPath))
             {
-                // Waits until the new file can be opened for reading, so clients get a finished
-                // file. It retries every 250 ms with no limit, blocking this event thread while
-                // another process holds the file.
+                // Waits until the new file can be opened for reading and its length stays the same
+                // for 250 ms, so clients get a finished file (under Mono a file being written can
+                // already be opened). It retries with no limit, blocking this event thread while
+                // another process holds or writes the file.
                 if (File.Exists(e.FullPath))
                 {
                     FileStream stream = null;
@@ -261,7 +262,9 @@ namespace personal.io.filesystemwatcher
                         try
                         {
                             stream = File.Open(e.FullPath, FileMode.Open, FileAccess.Read);
-                            fileReady = true;
+                            long length = stream.Length;
+                            Thread.Sleep(250);
+                            fileReady = stream.Length == length;
                         }
                         catch (IOException)
                         {

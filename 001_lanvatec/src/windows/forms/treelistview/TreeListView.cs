@@ -311,7 +311,7 @@ namespace lanvatec.windows.forms.treelistview
 			System.Drawing.Point point = treeView.PointToClient(new System.Drawing.Point(e.X, e.Y));
 			if (!(treeView.GetNodeAt(point) is PlaylistTreeNode) || !e.Data.GetDataPresent(typeof(ArrayList)))
 				e.Effect = DragDropEffects.None;
-			else if ((e.KeyState & 4) != 0 && treeView.SelectedNode is PlaylistTreeNode)
+			else if ((Control.ModifierKeys & Keys.Shift) != 0 && treeView.SelectedNode is PlaylistTreeNode)
 				e.Effect = DragDropEffects.Move;
 			else
 				e.Effect = DragDropEffects.Copy;
