@@ -243,10 +243,10 @@ namespace lanvatec
 
 		private void butSave_Click(object sender, System.EventArgs e)
 		{
-			// Serialization happens before the apply step copies the checkbox values and closes
-			// the form.
-			Serializer.serializeOptions(Common.DEFAULT_OPTIONS);
+			// The apply step copies the checkbox values and closes the form; the options are
+			// serialized after it, so the file holds the new values.
 			butApply_Click(sender, e);
+			Serializer.serializeOptions(Common.DEFAULT_OPTIONS);
 		}
 
 		/// <summary>

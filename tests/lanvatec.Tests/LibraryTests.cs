@@ -145,7 +145,9 @@ namespace lanvatec.Tests
 			picker.next();
 			Assert.Same(Mp3(a), MP3PlayerWrapper.getInstance().Current);
 			Assert.Equal(0, Mp3(a).queue);
-			for (int i = 0; i < 10; i++)
+			picker.queue(Mp3(c));
+			picker.unqueue(Mp3(c));
+			for (int i = 0; i < 20; i++)
 			{
 				picker.next();
 				Assert.NotSame(Mp3(c), MP3PlayerWrapper.getInstance().Current);

@@ -99,9 +99,13 @@ namespace lanvatec.Tests
 		}
 	
 		[Fact]
-		public void PreferencesApplyTheCheckBoxesAndTheTreeNamesFollow()
+		public void PreferencesSaveAppliesAndWritesTheCheckBoxesAndTheTreeNamesFollow()
 		{
 			MediaLibrary.Tree.clear();
+			Common.DEFAULT_OPTIONS = Path.Combine(Songs.Folder(), "Options.opt");
+			// As the program holds them once its options were saved at an exit.
+			Common.LISTVIEW_COLUMNS_WIDTH = new System.Collections.Hashtable();
+			Common.LAST_USED_NODE = new int[] { 0 };
 			Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST = true;
 			Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP = false;
 			using (Form form = new Form())
@@ -111,7 +115,7 @@ namespace lanvatec.Tests
 				options.Show();
 				((Button) options.Controls.Find("butSelectAll", false)[0]).PerformClick();
 				((CheckBox) options.Controls.Find("cbShowNumberOfSongsInPlaylist", false)[0]).Checked = false;
-				((Button) options.Controls.Find("butApply", false)[0]).PerformClick();
+				((Button) options.Controls.Find("butSave", false)[0]).PerformClick();
 
 				Assert.True(Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP);
 				Assert.False(Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST);
@@ -119,8 +123,11 @@ namespace lanvatec.Tests
 				Assert.Equal("Library", view.treeView.Nodes[0].Text);
 				Close(view);
 			}
-			Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST = true;
-			Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP = false;
+			Deserializer.deserializeOptions(Common.DEFAULT_OPTIONS);
+			Assert.True(Common.OPTIONS_LOADED.PLAY_SONG_AT_STARTUP);
+			Assert.False(Common.OPTIONS_LOADED.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST);
+			Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST = Common.OPTIONS_LOADED.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST = true;
+			Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP = Common.OPTIONS_LOADED.PLAY_SONG_AT_STARTUP = false;
 		}
 	}
 }

@@ -210,7 +210,9 @@ namespace lanvatec.util.picker
 		private void leafContentChanged(Leaf l, ASortable content, int changeType) {
 			MP3Item mp3 = (MP3Item)content;			
 			if(mp3.state == (int)MP3Item.STATES.NOT_QUEUED_NOT_PLAYED && changeType != (int)ChangeTypes.IDChange) {
-				_pickerRandom.addItem(mp3);				
+				if(l.hasActiveParent()) {
+					_pickerRandom.addItem(mp3);
+				}
 			} else if(changeType != (int)ChangeTypes.IDChange) {
 				_pickerRandom.removeItem(mp3);								
 				_pickerRandomSelection.removeItem(mp3);								
