@@ -30,6 +30,10 @@ namespace lanvatec.Tests
 				Application.DoEvents();
 				Thread.Sleep(20);
 			}
+			// A thread holds the tree until it has raised all its events; a form closed before
+			// then would make it fail and keep the tree locked.
+			Assert.True(Monitor.TryEnter(MediaLibrary.Tree, 15000));
+			Monitor.Exit(MediaLibrary.Tree);
 			Application.DoEvents();
 			Assert.True(done());
 		}
