@@ -26,53 +26,56 @@ namespace lanvatec.threading
 		}
 		protected override void performThreadAction() {
 			System.Threading.Monitor.Enter(MediaLibrary.Tree);
+			try {
 						
-			Leaf l;
+				Leaf l;
 			
-			ArrayList itemsToAdd = new ArrayList();
+				ArrayList itemsToAdd = new ArrayList();
 			
-			if(_libraryFileExtensionToParse == null || _libraryFileFromWitchToGetLeavesAndBranches == null || _targetPlaylist == null) {
-				throw new Exception("One of the parameters is missing, parsing can't be initiated.");
-			}					
-			TextReader sr = new StreamReader(_libraryFileFromWitchToGetLeavesAndBranches);
-			//Playlist is a M3U format
-			if(_libraryFileExtensionToParse == ".m3u") {				
-				sr.ReadLine();
-				string line;
-				int notfound = 0;
-				while ((line = sr.ReadLine())!= null) {
-					string[] m3uComponents = (line.Substring(8)).Split(new char[] {','}, 2);
-					string n = sr.ReadLine();
-					if(File.Exists(n)) {
-						l = MediaLibrary.Tree.getLeaf(n);		
-						if(l == null) {
-							MP3Item mp3l = new MP3Item(n);
-							l = new Leaf(n,mp3l);
-							if(mp3l.fileExtension.ToLower().Equals(".mp3")) {
-								ID3TAGOperationWrapper.getInstance().readID3v1TAG(mp3l);
-								ID3TAGOperationWrapper.getInstance().readID3v2TAG(mp3l);
-								mp3l.id3 = new personal.io.fileinfo.mp3.ID3TAG(mp3l.id3v1,mp3l.id3v2);
-							}						
-							if(m3uComponents[0] != "-1") {													
-								mp3l.duration = System.Double.Parse(m3uComponents[0].ToString());
+				if(_libraryFileExtensionToParse == null || _libraryFileFromWitchToGetLeavesAndBranches == null || _targetPlaylist == null) {
+					throw new Exception("One of the parameters is missing, parsing can't be initiated.");
+				}					
+				using(TextReader sr = new StreamReader(_libraryFileFromWitchToGetLeavesAndBranches)) {
+					//Playlist is a M3U format
+					if(_libraryFileExtensionToParse == ".m3u") {				
+						sr.ReadLine();
+						string line;
+						int notfound = 0;
+						while ((line = sr.ReadLine())!= null) {
+							string[] m3uComponents = (line.Substring(8)).Split(new char[] {','}, 2);
+							string n = sr.ReadLine();
+							if(File.Exists(n)) {
+								l = MediaLibrary.Tree.getLeaf(n);		
+								if(l == null) {
+									MP3Item mp3l = new MP3Item(n);
+									l = new Leaf(n,mp3l);
+									if(mp3l.fileExtension.ToLower().Equals(".mp3")) {
+										ID3TAGOperationWrapper.getInstance().readID3v1TAG(mp3l);
+										ID3TAGOperationWrapper.getInstance().readID3v2TAG(mp3l);
+										mp3l.id3 = new personal.io.fileinfo.mp3.ID3TAG(mp3l.id3v1,mp3l.id3v2);
+									}						
+									if(m3uComponents[0] != "-1") {													
+										mp3l.duration = System.Double.Parse(m3uComponents[0].ToString());
+									} else {
+										mp3l.duration = MP3PlayerWrapper.getInstance().getDuration(mp3l.filePath);
+									}
+									mp3l.name = m3uComponents[1];
+								}						
+								itemsToAdd.Add(l);
+								if(itemsToAdd.Count == NUMBER_OF_ITEMS_IN_BATCH) {
+									MediaLibrary.Tree.addLeaf(itemsToAdd,_targetPlaylist);
+									itemsToAdd.Clear();
+								}
 							} else {
-								mp3l.duration = MP3PlayerWrapper.getInstance().getDuration(mp3l.filePath);
+								notfound++;
 							}
-							mp3l.name = m3uComponents[1];
-						}						
-						itemsToAdd.Add(l);
-						if(itemsToAdd.Count == NUMBER_OF_ITEMS_IN_BATCH) {
-							MediaLibrary.Tree.addLeaf(itemsToAdd,_targetPlaylist);
-							itemsToAdd.Clear();
 						}
-					} else {
-						notfound++;
 					}
 				}
+				MediaLibrary.Tree.addLeaf(itemsToAdd,_targetPlaylist);
+			} finally {
+				System.Threading.Monitor.Exit(MediaLibrary.Tree);
 			}
-			sr.Close();
-			MediaLibrary.Tree.addLeaf(itemsToAdd,_targetPlaylist);
-			System.Threading.Monitor.Exit(MediaLibrary.Tree);
 		}
 	}
 }

@@ -41,48 +41,54 @@ namespace lanvatec.threading
 			// The tree stays locked for the whole run, including tag reading and duration lookups,
 			// so other users of the tree wait until every file is processed.
 			System.Threading.Monitor.Enter(MediaLibrary.Tree);
-			Leaf leaf;
-			MP3Item MP3Item;
-			ArrayList list = new ArrayList();
-
-			foreach(string filePath in _listOfFilesToAdd)
+			try
 			{
-				// A file already in the library reuses its leaf, so its tags and duration are not
-				// read again.
-				leaf = MediaLibrary.Tree.getLeaf(filePath);
+				Leaf leaf;
+				MP3Item MP3Item;
+				ArrayList list = new ArrayList();
 
-				// If the leaf was not found
-				if(leaf == null)
-				{							
-					MP3Item = new MP3Item(filePath);			
-					leaf = new Leaf(filePath, MP3Item);
-					// Tags are read only for .mp3 files. Other files get an id3 built from null v1
-					// and v2 tags.
-					if(MP3Item.fileExtension.ToLower().Equals(".mp3"))
-					{
-						ID3TAGOperationWrapper.getInstance().readID3v1TAG(MP3Item);
-						ID3TAGOperationWrapper.getInstance().readID3v2TAG(MP3Item);
+				foreach(string filePath in _listOfFilesToAdd)
+				{
+					// A file already in the library reuses its leaf, so its tags and duration are not
+					// read again.
+					leaf = MediaLibrary.Tree.getLeaf(filePath);
+
+					// If the leaf was not found
+					if(leaf == null)
+					{							
+						MP3Item = new MP3Item(filePath);			
+						leaf = new Leaf(filePath, MP3Item);
+						// Tags are read only for .mp3 files. Other files get an id3 built from null v1
+						// and v2 tags.
+						if(MP3Item.fileExtension.ToLower().Equals(".mp3"))
+						{
+							ID3TAGOperationWrapper.getInstance().readID3v1TAG(MP3Item);
+							ID3TAGOperationWrapper.getInstance().readID3v2TAG(MP3Item);
+						}
+						MP3Item.duration = MP3PlayerWrapper.getInstance().getDuration(MP3Item.filePath);				
+						MP3Item.id3 = new personal.io.fileinfo.mp3.ID3TAG(MP3Item.id3v1, MP3Item.id3v2);
 					}
-					MP3Item.duration = MP3PlayerWrapper.getInstance().getDuration(MP3Item.filePath);				
-					MP3Item.id3 = new personal.io.fileinfo.mp3.ID3TAG(MP3Item.id3v1, MP3Item.id3v2);
-				}
 								
-				list.Add(leaf);
+					list.Add(leaf);
 
-				// Leaves are added in batches. Example: 250 new files with a batch of 100 are
-				// added as 100, 100, then 50. A batch size of 0 or less never matches, so
-				// everything goes in the final call.
-				if(list.Count == NUMBER_OF_ITEMS_IN_BATCH)
-				{						
-					MediaLibrary.Tree.addLeaf(list, _targetPlaylist);
-					list.Clear();
+					// Leaves are added in batches. Example: 250 new files with a batch of 100 are
+					// added as 100, 100, then 50. A batch size of 0 or less never matches, so
+					// everything goes in the final call.
+					if(list.Count == NUMBER_OF_ITEMS_IN_BATCH)
+					{						
+						MediaLibrary.Tree.addLeaf(list, _targetPlaylist);
+						list.Clear();
+					}
 				}
-			}
 
-			// Adds the remainder, which is an empty list when the count is an exact multiple of
-			// the batch size.
-			MediaLibrary.Tree.addLeaf(list, _targetPlaylist);
-			System.Threading.Monitor.Exit(MediaLibrary.Tree);
+				// Adds the remainder, which is an empty list when the count is an exact multiple of
+				// the batch size.
+				MediaLibrary.Tree.addLeaf(list, _targetPlaylist);
+			}
+			finally
+			{
+				System.Threading.Monitor.Exit(MediaLibrary.Tree);
+			}
 		}
 	}
 }

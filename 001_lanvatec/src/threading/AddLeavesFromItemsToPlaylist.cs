@@ -21,19 +21,22 @@ namespace lanvatec.threading
 		}
 		protected override void performThreadAction() {
 			System.Threading.Monitor.Enter(MediaLibrary.Tree);
-			IEnumerator i = _listOfItemsToAdd.GetEnumerator();			
-			Leaf[] leaves = new Leaf[_listOfItemsToAdd.Count];
-			lanvatec.windows.forms.treelistview.ListViewItem lvi;
-			Leaf l;
-			int a = 0;
-			while(i.MoveNext()) {
-				lvi = (lanvatec.windows.forms.treelistview.ListViewItem)i.Current;
-				l = lvi.leaf;
-				leaves[a] = l;
-				a++;
+			try {
+				IEnumerator i = _listOfItemsToAdd.GetEnumerator();			
+				Leaf[] leaves = new Leaf[_listOfItemsToAdd.Count];
+				lanvatec.windows.forms.treelistview.ListViewItem lvi;
+				Leaf l;
+				int a = 0;
+				while(i.MoveNext()) {
+					lvi = (lanvatec.windows.forms.treelistview.ListViewItem)i.Current;
+					l = lvi.leaf;
+					leaves[a] = l;
+					a++;
+				}
+				MediaLibrary.Tree.addLeaf(leaves,_targetPlaylist);
+			} finally {
+				System.Threading.Monitor.Exit(MediaLibrary.Tree);
 			}
-			MediaLibrary.Tree.addLeaf(leaves,_targetPlaylist);
-			System.Threading.Monitor.Exit(MediaLibrary.Tree);
 		}
 	}
 }

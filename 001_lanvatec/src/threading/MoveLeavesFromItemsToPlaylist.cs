@@ -31,49 +31,54 @@ namespace lanvatec.threading
 			// The tree stays locked for the whole move, so code that also locks it never sees
 			// leaves added but not yet removed.
 			Monitor.Enter(MediaLibrary.Tree);
-			
-			IEnumerator enumerator = this._listOfItemsToMove.GetEnumerator();
-			Leaf [] leafList = new Leaf[this._listOfItemsToMove.Count];
-			ListViewItem currentItem = null;
-			Leaf currentLeaf = null;
-			int counter = 0;
-			while (enumerator.MoveNext())
+			try
 			{
-				// Every element of the list must be a ListViewItem, or the cast throws.
-				currentItem = (ListViewItem)enumerator.Current;
-				currentLeaf = currentItem.leaf;
-
-				leafList[counter] = currentLeaf;
-				counter++;
-			}
-
-			// Leaves are added to the target before they are removed from any source.
-			MediaLibrary.Tree.addLeaf(leafList, this._targetPlaylist);
 			
-			IList branchList = new ArrayList();
+				IEnumerator enumerator = this._listOfItemsToMove.GetEnumerator();
+				Leaf [] leafList = new Leaf[this._listOfItemsToMove.Count];
+				ListViewItem currentItem = null;
+				Leaf currentLeaf = null;
+				int counter = 0;
+				while (enumerator.MoveNext())
+				{
+					// Every element of the list must be a ListViewItem, or the cast throws.
+					currentItem = (ListViewItem)enumerator.Current;
+					currentLeaf = currentItem.leaf;
+
+					leafList[counter] = currentLeaf;
+					counter++;
+				}
+
+				// Leaves are added to the target before they are removed from any source.
+				MediaLibrary.Tree.addLeaf(leafList, this._targetPlaylist);
 			
-			branchList.Add(this._startPlaylist);
+				IList branchList = new ArrayList();
+			
+				branchList.Add(this._startPlaylist);
    
-			// With this option on, the leaves are also removed from every descendant of the start
-			// playlist.
-			if (Common.ON_REMOVE_REMOVE_FROM_CHILDS) 
-			{
-				this.getAllChildBranches(this._startPlaylist, branchList);
-			}
+				// With this option on, the leaves are also removed from every descendant of the start
+				// playlist.
+				if (Common.ON_REMOVE_REMOVE_FROM_CHILDS) 
+				{
+					this.getAllChildBranches(this._startPlaylist, branchList);
+				}
 
-			// Excludes the target, so the leaves just added are not removed again when the target
-			// is the start playlist or one of its descendants.
-			if (branchList.Contains(this._targetPlaylist))
-			{
-				branchList.Remove(this._targetPlaylist);
-			}
+				// Excludes the target, so the leaves just added are not removed again when the target
+				// is the start playlist or one of its descendants.
+				if (branchList.Contains(this._targetPlaylist))
+				{
+					branchList.Remove(this._targetPlaylist);
+				}
 
-			foreach (Branch branch in branchList)
-			{
-				MediaLibrary.Tree.removeLeaf(leafList, branch);    
+				foreach (Branch branch in branchList)
+				{
+					MediaLibrary.Tree.removeLeaf(leafList, branch);    
+				}
 			}
-			
-			Monitor.Exit(MediaLibrary.Tree);
+			finally
+			{
+				Monitor.Exit(MediaLibrary.Tree);
+			}
 		}			
 
 		#region METHODS

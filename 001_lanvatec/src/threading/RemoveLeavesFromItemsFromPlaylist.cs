@@ -25,41 +25,46 @@ namespace lanvatec.threading
 			// The tree stays locked for the whole removal, so other users of MediaLibrary.Tree
 			// wait until it ends.
 			Monitor.Enter(MediaLibrary.Tree);
-			
-			// Cross-thread checks are lifted only while creating the enumerator from this worker
-			// thread.
-			Control.CheckForIllegalCrossThreadCalls = false;
-			IEnumerator iterator = _listOfItemsToRemove.GetEnumerator();
-			Control.CheckForIllegalCrossThreadCalls = true;
-
-			// Leaves are collected once, then removed from every branch in one call each.
-			Leaf[] leaves = new Leaf[_listOfItemsToRemove.Count];
-			
-			lanvatec.windows.forms.treelistview.ListViewItem item;
-			Leaf leaf;
-			int index = 0;
-			while (iterator.MoveNext())
+			try
 			{
-				item = (lanvatec.windows.forms.treelistview.ListViewItem)iterator.Current;
-				leaf = item.leaf;
-				leaves[index] = leaf;
-				index++;
-			}
 			
-			System.Collections.IList list = new ArrayList();
-			list.Add(_targetPlaylist);
-			if (Common.ON_REMOVE_REMOVE_FROM_CHILDS)
-			{
-				// With this option, every descendant playlist also loses the same leaves.
-				getAllChildBranches(_targetPlaylist, list);
-			}
+				// Cross-thread checks are lifted only while creating the enumerator from this worker
+				// thread.
+				Control.CheckForIllegalCrossThreadCalls = false;
+				IEnumerator iterator = _listOfItemsToRemove.GetEnumerator();
+				Control.CheckForIllegalCrossThreadCalls = true;
 
-			foreach (Branch branch in list)
-			{
-        		MediaLibrary.Tree.removeLeaf(leaves, branch);
-			}
+				// Leaves are collected once, then removed from every branch in one call each.
+				Leaf[] leaves = new Leaf[_listOfItemsToRemove.Count];
+			
+				lanvatec.windows.forms.treelistview.ListViewItem item;
+				Leaf leaf;
+				int index = 0;
+				while (iterator.MoveNext())
+				{
+					item = (lanvatec.windows.forms.treelistview.ListViewItem)iterator.Current;
+					leaf = item.leaf;
+					leaves[index] = leaf;
+					index++;
+				}
+			
+				System.Collections.IList list = new ArrayList();
+				list.Add(_targetPlaylist);
+				if (Common.ON_REMOVE_REMOVE_FROM_CHILDS)
+				{
+					// With this option, every descendant playlist also loses the same leaves.
+					getAllChildBranches(_targetPlaylist, list);
+				}
 
-			Monitor.Exit(MediaLibrary.Tree);
+				foreach (Branch branch in list)
+				{
+	        		MediaLibrary.Tree.removeLeaf(leaves, branch);
+				}
+			}
+			finally
+			{
+				Monitor.Exit(MediaLibrary.Tree);
+			}
 		}
 		
 		/// <summary>
