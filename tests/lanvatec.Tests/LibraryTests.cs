@@ -170,6 +170,26 @@ namespace lanvatec.Tests
 			picker.previous();
 			Assert.Same(Mp3(a), MP3PlayerWrapper.getInstance().Current);
 			MP3PlayerWrapper.getInstance().Stop();
+
+			// File > New clears the library: the picker answers each clear once, however many
+			// came before.
+			QueueChanges changes = new QueueChanges();
+			picker.picker.hookToQueue(changes);
+			MediaLibrary.Tree.clear();
+			changes.count = 0;
+			MediaLibrary.Tree.clear();
+			picker.picker.unhookFromQueue(changes);
+			Assert.Equal(1, changes.count);
+		}
+
+		private class QueueChanges : IPickerUserListener
+		{
+			public int count;
+
+			public void onQueueChanged(IList leaves)
+			{
+				count++;
+			}
 		}
 
 		[Fact]
@@ -366,6 +386,9 @@ namespace lanvatec.Tests
 			Assert.Equal(new ListViewItem[] { a, b, blank }, items);
 			Array.Sort(items, new ListViewItemComparer(1, SortOrder.Descending));
 			Assert.Equal(new ListViewItem[] { b, a, blank }, items);
+			// Equal values compare equal: a blank with itself, two songs out of the queue (column 6).
+			Assert.Equal(0, new ListViewItemComparer(1, SortOrder.Ascending).Compare(blank, blank));
+			Assert.Equal(0, new ListViewItemComparer(6, SortOrder.Ascending).Compare(a, b));
 		}
 	}
 }

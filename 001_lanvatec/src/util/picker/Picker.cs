@@ -180,6 +180,8 @@ namespace lanvatec.util.picker
 			this._pickerLinearSelection.clear();
 			this._pickerReverse.clear();
 			this._pickerUser.clear();
+			// hook() subscribes to cleared again, with the new root.
+			MediaLibrary.Tree.cleared -= new OnCleared(cleared);
 			hook();
 		}
 		/*
@@ -228,6 +230,8 @@ namespace lanvatec.util.picker
 			b.leafRemoved += new OnRemoveLeaf(leafRemoved);
 		}		
 		private void hook(Leaf l) {
+			// A leaf can come through several branches, or the same branch activated again.
+			l.contentChanged -= new OnContentChange(leafContentChanged);
 			l.contentChanged += new OnContentChange(leafContentChanged);
 		}
 		private void unhook(Branch b) {		

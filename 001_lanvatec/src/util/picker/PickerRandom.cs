@@ -91,6 +91,11 @@ namespace lanvatec.util.picker
 
 		public void clear()
 		{
+			// The counter starts again at 1, so the songs' marks from the old count go too.
+			foreach (MP3Item mp3 in listOfMP3s)
+			{
+				mp3.lastPlayed = 0;
+			}
 			listOfMP3s.Clear();
 			currentIndex = 1;
 		}

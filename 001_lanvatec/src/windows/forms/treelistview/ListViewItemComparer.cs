@@ -164,7 +164,11 @@ namespace lanvatec.windows.forms.treelistview
 						result = (int)((item1.duration - item2.duration) * 1000);
 						break;
 					case 15:
-						if (item1.queue == 0)
+						if (item1.queue == item2.queue)
+						{
+							result = 0;
+						}
+						else if (item1.queue == 0)
 						{
 							result = _sortOrderMultiplier;
 						}
@@ -193,8 +197,12 @@ namespace lanvatec.windows.forms.treelistview
 		private int stringCompare(string x, string y)
 		{
 			// A null or empty value returns the multiplier, which Compare multiplies again, so
-			// blanks land last in either sort direction.
-			if (x == null || x.Length == 0)
+			// blanks land last in either sort direction. Two blanks are equal.
+			if ((x == null || x.Length == 0) && (y == null || y.Length == 0))
+			{
+				return 0;
+			}
+			else if (x == null || x.Length == 0)
 			{
 				return _sortOrderMultiplier;
 			}
