@@ -210,8 +210,11 @@ namespace lanvatec.windows.forms.playercontrol
 
 			float y = 0;
 		   
-			y = ((float)System.Math.Ceiling((double)((picBalance.Height - bg2.Height) / 2f)));
-			e.Graphics.DrawImage(bg2, 0f, y);
+			if (bg2 != null)
+			{
+				y = ((float)System.Math.Ceiling((double)((picBalance.Height - bg2.Height) / 2f)));
+				e.Graphics.DrawImage(bg2, 0f, y);
+			}
 			
 			int x = start;
 			int w = end - start;
@@ -235,8 +238,11 @@ namespace lanvatec.windows.forms.playercontrol
 			}
 			
 			
-			y = ((float)System.Math.Ceiling((double)((picBalance.Height - bg3.Height) / 2f)));
-			e.Graphics.DrawImage(bg3, end, y);
+			if (bg3 != null)
+			{
+				y = ((float)System.Math.Ceiling((double)((picBalance.Height - bg3.Height) / 2f)));
+				e.Graphics.DrawImage(bg3, end, y);
+			}
 		}
 		/// <summary>
 		/// Maps the pointer linearly onto 0..1000. With bar 88 and pointer 38, maxPointer is 50, so

@@ -233,8 +233,11 @@ namespace lanvatec.windows.forms.playercontrol
 		    
 			// Centres the image vertically and rounds up an odd gap. For example, height 24 and
 			// image 19 give 2.5, which becomes y = 3.
-			y = ((float)System.Math.Ceiling((double)((picSeek.Height - bg2.Height) / 2f)));
-			e.Graphics.DrawImage(bg2, 0f, y);
+			if (bg2 != null)
+			{
+				y = ((float)System.Math.Ceiling((double)((picSeek.Height - bg2.Height) / 2f)));
+				e.Graphics.DrawImage(bg2, 0f, y);
+			}
 			
 			int x = start;
 			int w = end - start;
@@ -261,8 +264,11 @@ namespace lanvatec.windows.forms.playercontrol
 			}
 			
 			
-			y = ((float)System.Math.Ceiling((double)((picSeek.Height - bg3.Height) / 2f)));
-			e.Graphics.DrawImage(bg3, end, y);
+			if (bg3 != null)
+			{
+				y = ((float)System.Math.Ceiling((double)((picSeek.Height - bg3.Height) / 2f)));
+				e.Graphics.DrawImage(bg3, end, y);
+			}
 		}
 		#endregion
 		/// <summary>

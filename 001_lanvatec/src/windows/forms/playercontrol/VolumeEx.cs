@@ -235,8 +235,11 @@ namespace lanvatec.windows.forms.playercontrol
 			float lastY = 0f;
 
 			#region Draw The Left Border
-			lastY = (float)Math.Ceiling((float)((picVolume.Height - bgLeft.Height) / 2f));
-			e.Graphics.DrawImage(bgLeft, 0, lastY);
+			if (bgLeft != null)
+			{
+				lastY = (float)Math.Ceiling((float)((picVolume.Height - bgLeft.Height) / 2f));
+				e.Graphics.DrawImage(bgLeft, 0, lastY);
+			}
 			#endregion Draw The Left Border
 
 			#region Draw The Junction Bridge
@@ -263,8 +266,11 @@ namespace lanvatec.windows.forms.playercontrol
 			#endregion Draw The Junction Bridge
 
 			#region Draw The Right Border
-			lastY = (float)Math.Ceiling((float)((picVolume.Height - bgRight.Height) / 2f));
-			e.Graphics.DrawImage(bgRight, rightBorder, lastY);
+			if (bgRight != null)
+			{
+				lastY = (float)Math.Ceiling((float)((picVolume.Height - bgRight.Height) / 2f));
+				e.Graphics.DrawImage(bgRight, rightBorder, lastY);
+			}
 			#endregion Draw The Right Border
 		}
 
