@@ -24,6 +24,8 @@ FILLER = '<img src=/spacer.gif width=1 height=1>' * 4
 
 class ImageSearch(BaseHTTPRequestHandler):
     folder = "."
+    # Keep-alive, as a web server answers: a client that leaves a response open holds a connection.
+    protocol_version = "HTTP/1.1"
 
     def do_GET(self):
         url = urllib.parse.urlsplit(self.path)
@@ -59,11 +61,9 @@ class ImageSearch(BaseHTTPRequestHandler):
             self.send(200, mimetypes.guess_type(path)[0] or "application/octet-stream", image.read())
 
     def send(self, status, content_type, body):
-        # No Content-Length: the body ends when the connection closes (HTTP/1.0). The grabber
-        # never closes the image responses it reads, and a client holds a counted body's
-        # connection until it does, so the proxy's connections would run out.
         self.send_response(status)
         self.send_header("Content-Type", content_type)
+        self.send_header("Content-Length", str(len(body)))
         self.end_headers()
         self.wfile.write(body)
 

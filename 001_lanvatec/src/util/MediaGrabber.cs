@@ -37,7 +37,7 @@ namespace lanvatec.util
 
 		private string getStreamFromGoogleQuery( string query )
 		{
-			string uri = "http://images.google.ca/images?q=" + query + "&hl=en";
+			string uri = "http://images.google.ca/images?q=" + Uri.EscapeDataString( query ) + "&hl=en";
 			return getStreamFromURI( uri );
 		}
 
@@ -71,7 +71,8 @@ namespace lanvatec.util
 
 		/// <summary>
 		/// Returns null instead of throwing when the request fails with a WebException, so callers
-		/// must check for null.
+		/// must check for null. The body is returned as a copy in memory and the response is
+		/// closed, so no connection stays held.
 		/// </summary>
 		private Stream getStreamFromUri( string uri )
 		{
@@ -86,7 +87,13 @@ namespace lanvatec.util
 				response = null;
 			}
 			if( response != null )
-				return response.GetResponseStream();
+			{
+				MemoryStream body = new MemoryStream();
+				using( response )
+					response.GetResponseStream().CopyTo( body );
+				body.Position = 0;
+				return body;
+			}
 			else
 				return null;
 		}
@@ -143,6 +150,8 @@ namespace lanvatec.util
 							{
 								fullURI += templatePage.Substring( link, endPosition - link );
 								Stream imageStream = getStreamFromUri( fullURI );
+								if( imageStream == null )
+									continue;
 								Image image = new Bitmap( imageStream );
 								Stream originalImageStream = null;
 								Image orginalImage = null;
