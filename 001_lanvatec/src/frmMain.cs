@@ -398,7 +398,6 @@ namespace lanvatec
 			// process that created it, and any later start shows a message and returns before a
 			// form exists.
 			System.Threading.Mutex mutex = new System.Threading.Mutex(true, "LanvaTec", out firstInstance);
-			GC.KeepAlive(mutex);
 			if (!firstInstance)
 			{
 				MessageBox.Show("LanvaTec is already opened", Common.VERSION_NAME);
@@ -407,6 +406,8 @@ namespace lanvatec
 
 			Application.DoEvents();
 			Application.Run(new frmMain());
+			// Kept alive until the form closes, so the mutex and its name are not collected.
+			GC.KeepAlive(mutex);
 		}
 
 	#region Events Code

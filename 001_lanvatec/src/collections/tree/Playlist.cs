@@ -91,12 +91,13 @@ namespace lanvatec.collections.tree
 				while (iterator.MoveNext())
 				{
 					Leaf currentLeaf = (Leaf)iterator.Current;
-					if (Path.GetDirectoryName(((MP3Item)currentLeaf.Content).getID()).StartsWith(oldFilePath.ToLower())) 
+					// The separator keeps a sibling folder such as "d:\ab" out of a rename of "d:\a".
+					if ((Path.GetDirectoryName(((MP3Item)currentLeaf.Content).getID()) + Path.DirectorySeparatorChar).StartsWith(oldFilePath.ToLower() + Path.DirectorySeparatorChar)) 
 					{
 						MP3Item mp3 = (MP3Item)currentLeaf.Content;
-						// Keeps only the file name, e.g. new folder "d:\b" plus "x.mp3" gives
-						// "d:\b\x.mp3".
-						mp3.filePath = (Path.Combine(newFilePath, Path.GetFileName(mp3.filePath)));
+						// Keeps the path below the folder, e.g. new folder "d:\b" and "d:\a\s\x.mp3"
+						// give "d:\b\s\x.mp3".
+						mp3.filePath = newFilePath + mp3.filePath.Substring(oldFilePath.Length);
 
 						globalList.Add(mp3);
 					}
@@ -151,7 +152,7 @@ namespace lanvatec.collections.tree
 				while (iterator.MoveNext())
 				{
 					leaf = (Leaf)iterator.Current;
-					if (Path.GetDirectoryName(((MP3Item)leaf.Content).getID()).StartsWith(filePath.ToLower())) 
+					if ((Path.GetDirectoryName(((MP3Item)leaf.Content).getID()) + Path.DirectorySeparatorChar).StartsWith(filePath.ToLower() + Path.DirectorySeparatorChar)) 
 					{
 						MediaLibrary.Tree.removeLeaf(leaf, this);
 					}

@@ -130,9 +130,9 @@ namespace lanvatec.windows.forms.treelistview {
 		private void branchAdded(Branch b, Branch parent) {
 			if (_treeListView.treeView.InvokeRequired) {
 				// Events can arrive off the UI thread; the call is re-posted to the tree view's
-				// thread and this one carries on. Expand and updateCount below still run on the
-				// raising thread as well.
+				// thread, which also expands the node and updates the count.
 				_treeListView.treeView.BeginInvoke(new OnAddBranch(branchAdded), new object[] { b, parent });
+				return;
 			} else {
 				PlaylistTreeNode playlistNode = new PlaylistTreeNode(_treeListView, 0, b);
 				Nodes.Add(playlistNode);
