@@ -47,7 +47,7 @@ namespace lanvatec.Tests
 					textFrame(frames, "TPE1", artist);
 					textFrame(frames, "TIT2", title);
 					textFrame(frames, "TALB", album);
-					// Taggers leave padding after the frames; the reader expects some.
+					// Taggers leave padding after the frames.
 					frames.Write(new byte[32], 0, 32);
 					int size = (int) frames.Length;
 					stream.Write(new byte[] { (byte) 'I', (byte) 'D', (byte) '3', 3, 0, 0,
@@ -67,6 +67,7 @@ namespace lanvatec.Tests
 					Encoding.ASCII.GetBytes(v1Artist).CopyTo(tag, 33);
 					Encoding.ASCII.GetBytes("V1 Album").CopyTo(tag, 63);
 					Encoding.ASCII.GetBytes("1999").CopyTo(tag, 93);
+					tag[127] = 17;
 					stream.Write(tag, 0, tag.Length);
 				}
 			}

@@ -44,10 +44,10 @@ namespace personal.io.fileinfo.mp3
 				mp3FileStream.Read(bytesTagV1, 0, 128);
 				
 				// Convert 0x00 bytes to spaces.
-				for (int index = 0; index <= 127; ++index)
+				for (int index = 0; index < 127; ++index)
 				{
 					// Zero bytes become spaces so that Trim removes the padding at the ends of the
-					// fixed-width fields.
+					// fixed-width fields. The genre byte is a number and keeps its value.
 					bytesTagV1[index] = CheckForZeroBytes(bytesTagV1[index]);
 				}
 
@@ -63,8 +63,8 @@ namespace personal.io.fileinfo.mp3
 					id3v1tag.Album = FrameEncoding.GetString(bytesTagV1, 63, 30).Trim();
 					id3v1tag.Year = FrameEncoding.GetString(bytesTagV1, 93, 4).Trim();
 					id3v1tag.Comment = FrameEncoding.GetString(bytesTagV1, 97, 29).Trim();
-					// Genre is kept as the decoded character of byte 127, not as a number.
-					id3v1tag.GenreID = FrameEncoding.GetString(bytesTagV1, 127, 1).Trim();
+					// Genre is the number in byte 127, kept as its decimal string.
+					id3v1tag.GenreID = bytesTagV1[127].ToString();
 				}
 				else
 				{

@@ -103,6 +103,11 @@ namespace personal.io.fileinfo.mp3 {
                 // Getting extended header information
                 if(header.majorVersion!=2 && header.flags[Header.extendedHeaderFlag]) {
                     extendedHeader = GetExtendedHeaderInformation(MP3FileStream);
+                    // A 2.3 extended header's size leaves out its own four size bytes; a 2.4 one
+                    // counts them.
+                    if (extendedHeader != null && header.majorVersion == 3) {
+                        extendedHeader.size += 4;
+                    }
                 }
 
                 // Getting the frame section (Body) information
@@ -112,14 +117,9 @@ namespace personal.io.fileinfo.mp3 {
                 // in order to read padding, have a look at size of heder
 
                 int frameBodySectionStartIndex = 10;   // starting index of framebody
-                // Example: a header size of 1000 gives 990 bytes of frames. Any footer or extended
-                // header size is subtracted below.
-                int frameBodySectionLength = (header.size - 10);    // Size of frame body
-
-                // if footer present, Padding shall have a value of '0' (0x00 00)
-                if (header.flags[Header.footerFlag]) {
-                    frameBodySectionLength -= 10;   // Size of frame body
-                }
+                // The header's size leaves out the header and any footer, so a size of 1000 gives
+                // 1000 bytes of frames and padding. Any extended header size is subtracted below.
+                int frameBodySectionLength = header.size;    // Size of frame body
 
                 // Extended Header ?
                 if (extendedHeader != null) {
@@ -133,15 +133,14 @@ namespace personal.io.fileinfo.mp3 {
                 switch (header.majorVersion) {
                     case 2:
                         // The start index is passed but never used. Reading continues from the
-                        // current stream position, which the header or extended header read left
-                        // just after itself.
+                        // current stream position, which the header read left just after itself.
                         frames = GetFramesInformation_v22(MP3FileStream, frameBodySectionStartIndex, frameBodySectionLength);   // ID3v2.2
                         break;
                     case 3:
-                        frames = GetFramesInformation_v23_v24(MP3FileStream, frameBodySectionStartIndex, frameBodySectionLength);   // ID3v2.3
+                        frames = GetFramesInformation_v23_v24(MP3FileStream, frameBodySectionStartIndex, frameBodySectionLength, false);   // ID3v2.3
                         break;
                     case 4:
-                        frames = GetFramesInformation_v23_v24(MP3FileStream, frameBodySectionStartIndex, frameBodySectionLength);   // ID3v2.4
+                        frames = GetFramesInformation_v23_v24(MP3FileStream, frameBodySectionStartIndex, frameBodySectionLength, true);   // ID3v2.4
                         break;
                 }
 
@@ -331,9 +330,8 @@ namespace personal.io.fileinfo.mp3 {
                             // An ID of all zero bytes marks the start of padding, which ends the
                             // scan.
                             if ((frameId[0] != 0) || (frameId[1] != 0) || (frameId[2] != 0)) {
-                                // The size is decoded with a leading 0 byte, so 3 bytes of 7 bits
-                                // each give a maximum of 2^21 - 1.
-                                int frameSize = BytesToSynchSafeInteger(0, frameBuffer[i + 3], frameBuffer[i + 4], frameBuffer[i + 5]);
+                                // The size is a plain 3-byte big-endian integer.
+                                int frameSize = (frameBuffer[i + 3] << 16) | (frameBuffer[i + 4] << 8) | frameBuffer[i + 5];
                                 // If a frame would run past the buffer, the whole list is
                                 // rejected, not cut short.
                                 if (frameSize < 0 || frameSize > length - (i + 6)) {
@@ -376,11 +374,14 @@ namespace personal.io.fileinfo.mp3 {
         /// <param name="MP3FileStream">An Audio/MPEG file stream</param>
         /// <param name="startIndex">starting index of frame section information</param>
         /// <param name="length">Length of frame section in bytes</param>
+        /// <param name="synchSafeSizes">True for 2.4, whose frame sizes are sync-safe; 2.3 sizes are plain integers</param>
         /// <returns></returns>
-        private ArrayList GetFramesInformation_v23_v24(FileStream MP3FileStream, int startIndex, int length) {
+        private ArrayList GetFramesInformation_v23_v24(FileStream MP3FileStream, int startIndex, int length, bool synchSafeSizes) {
             try {
                 ArrayList frames = new ArrayList();
                 encoding = GetTagEncoding();
+                // The frames start after the header and any extended header.
+                MP3FileStream.Position = startIndex;
 
                 long available = MP3FileStream.Length - MP3FileStream.Position;
                 if (length > available) {
@@ -395,9 +396,10 @@ namespace personal.io.fileinfo.mp3 {
                         if (length - i >= 4) {	// 4 is minimum space required for string part of frame Id
                             string frameId = encoding.GetString(frameBuffer, i, 4);
                             if ((frameId[0] != 0) || (frameId[1] != 0) || (frameId[2] != 0) || (frameId[3] != 0)) {
-                                // The size is decoded as sync-safe for both 2.3 and 2.4. A 2.3
-                                // size byte with bit 7 set gives -1, which is rejected below.
-                                int frameSize = BytesToSynchSafeInteger(frameBuffer[i + 4], frameBuffer[i + 5], frameBuffer[i + 6], frameBuffer[i + 7]);
+                                // Sync-safe in 2.4, a plain big-endian integer in 2.3.
+                                int frameSize = synchSafeSizes
+                                    ? BytesToSynchSafeInteger(frameBuffer[i + 4], frameBuffer[i + 5], frameBuffer[i + 6], frameBuffer[i + 7])
+                                    : (frameBuffer[i + 4] << 24) | (frameBuffer[i + 5] << 16) | (frameBuffer[i + 6] << 8) | frameBuffer[i + 7];
                                 // frame flags is not used yet here
                                 if (frameSize < 0 || frameSize > length - (i + 10)) {
                                     return null;
