@@ -193,6 +193,22 @@ namespace lanvatec.Tests
 		}
 
 		[Fact]
+		public void PlaylistCheckedUnderAnUncheckedOneStaysInactiveWithItsChildren()
+		{
+			MediaLibrary.Tree.clear();
+			Playlist rock = Add("Rock", MediaLibrary.Tree.getRoot());
+			Playlist hard = Add("Hard", rock);
+			Playlist heavy = Add("Heavy", hard);
+			MediaLibrary.Tree.deactivateBranch(rock);
+			MediaLibrary.Tree.deactivateBranch(hard);
+
+			MediaLibrary.Tree.activateBranch(hard);
+			Assert.False(heavy.isActive());
+			MediaLibrary.Tree.activateBranch(rock);
+			Assert.True(heavy.isActive());
+		}
+
+		[Fact]
 		public void EndedSongCountsOnceThenTheNextStartsAndMissingSongIsSkipped()
 		{
 			string folder = Songs.Folder();
@@ -264,6 +280,12 @@ namespace lanvatec.Tests
 				Assert.InRange(created.duration, 0.9, 1.1);
 				File.Delete(copy);
 				WaitFor(() => MediaLibrary.Tree.getLeavesCount(watched) == 0);
+
+				// A watched folder that was gone when it was registered can be removed.
+				string gone = Path.Combine(folder, "gone");
+				personal.io.filesystemwatcher.FileSystemWatcherManager.Instance.Register(watched, gone);
+				personal.io.filesystemwatcher.FileSystemWatcherManager.Instance.UnRegister(watched, gone);
+				Assert.Equal(new string[] { folder }, personal.io.filesystemwatcher.FileSystemWatcherManager.Instance.getFileSystemWatchedFolder(watched));
 			}
 			finally
 			{

@@ -42,8 +42,8 @@ namespace personal.collections.hashtables
 		#region Public methods (3)
 
 		/// <summary>
-		/// Entries with equal KeyValue are chained in one slot. A new KeyValue goes into its home
-		/// slot, and probing is only used to find existing chains.
+		/// Entries with equal KeyValue are chained in one slot. A new KeyValue goes into the first
+		/// free slot from its home slot, where the probe of Contains finds it.
 		/// </summary>
 		public void Add(ILinkedListKeyItem keyValue, ILinkedListKeyItem keyData)
 		{
@@ -57,9 +57,9 @@ namespace personal.collections.hashtables
 			LinkedListKey key = new LinkedListKey(keyValue, keyData);
 			//Test if there is already an key at that position
 			object anExisting;
-			// Returns the tail of the chain at the home slot when that slot is occupied. The new
-			// key is appended there even if a different KeyValue owns that chain.
-			FindNextAvailablePosition(keyValue, out anExisting);
+			// Returns the tail of the chain whose head has this KeyValue, or null with hashCode
+			// moved to the first free slot of the probe.
+			FindNextAvailablePosition(keyValue, ref hashCode, out anExisting);
 			//Check if there is anything there
 			if (anExisting != null)
 			{
@@ -198,11 +198,7 @@ namespace personal.collections.hashtables
  
 		#region Private methods (2)
 
-		private void FindNextAvailablePosition(ILinkedListKeyItem keyValue, out object key)
-		{
-			FindNextAvailablePosition(keyValue, ComputeHash(keyValue), out key);
-		}
-		private void FindNextAvailablePosition(ILinkedListKeyItem keyValue, int hashCode, out object key)
+		private void FindNextAvailablePosition(ILinkedListKeyItem keyValue, ref int hashCode, out object key)
 		{
 			//Use the hashcode to find a free place
 			key = _KeyList[hashCode];
@@ -213,7 +209,7 @@ namespace personal.collections.hashtables
 				bool Found = false;
 				while ((_KeyList[hashCode] != null) & (Found == false))
 				{
-					if (((LinkedListKey)(key)).KeyValue.CompareTo(keyValue) == 0)
+					if (_KeyList[hashCode].KeyValue.CompareTo(keyValue) == 0)
 					{
 						//if found stop the search
 						Found = true;
@@ -233,8 +229,8 @@ namespace personal.collections.hashtables
 						}
 					}
 				}
-				// Returns the tail of the chain that starts at the home slot, not at the probed
-				// slot.
+				// Returns the tail of the chain found at the probed slot, or null at a free slot.
+				key = _KeyList[hashCode];
 				if (_KeyList[hashCode] != null)
 				{
 					LinkedListKey lastWithKeyValue = null;

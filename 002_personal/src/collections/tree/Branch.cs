@@ -389,12 +389,13 @@ namespace personal.collections.tree
 			//Propaguem la notificació als fills d'aquesta branca.
 			foreach(Branch b in this._branches)
 			{
-				// Children whose own flag is off still inherit the new state but raise no event,
-				// and the walk stops there. Their descendants' inherited flags are not updated.
-				b._isInheritedActive = true;
+				// Children inherit this branch's whole state, which stays off under an inactive
+				// ancestor. Only children that become active raise the event and pass it on; the
+				// others' descendants already inherit off from them.
+				b._isInheritedActive = this.isActive();
 				
 				//Si la branca fill té l'estatus actiu, notifiquem també la propagació.
-				if (b._isInternalActive)
+				if (b.isActive())
 				{
 					b.propagateBranchActivatedEvent(propagateToChildren);
 				}
@@ -520,7 +521,7 @@ namespace personal.collections.tree
 		
 		/// <summary>
 		/// Inherited state takes the parent's full active state, meaning the parent's own flag and
-		/// everything it inherited.
+		/// everything it inherited. The branch's own children take its new state in turn.
 		/// </summary>
 		internal void setParent(Branch parent)
 		{
@@ -528,6 +529,10 @@ namespace personal.collections.tree
 
 			//Actualitzem l'estat.
 			this._isInheritedActive = parent.isActive();
+			foreach(Branch b in this._branches)
+			{
+				b.setParent(this);
+			}
 		}
 
 		private String _name;

@@ -67,7 +67,7 @@ namespace personal.collections.tree
 			// from them through reflection.
 			createRoot();
 			_branches = new ArrayList();
-			_leaves = new SortedList();
+			_leaves = isCaseSensitive ? new SortedList() : new SortedList(CaseInsensitiveComparer.Default);
 		}
 
 		#endregion constructors
@@ -420,8 +420,8 @@ namespace personal.collections.tree
 		public Leaf getLeaf(string leafID)
 		{
 			Leaf leaf = null;
-			// When case-insensitive, the lookup key is lowercased. The keys stored by addLeaf are
-			// not, so a leaf with upper-case letters in its ID is not found this way.
+			// When case-insensitive, the lookup key is lowercased, and the leaves' keys compare
+			// without case, so a leaf with upper-case letters in its ID is found too.
 			if (_leaves.Contains(_isCaseSensitive ? leafID : leafID.ToLower()))
 			{
 				leaf = (Leaf) _leaves[_isCaseSensitive ? leafID : leafID.ToLower()];

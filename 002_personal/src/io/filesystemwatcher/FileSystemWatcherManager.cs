@@ -132,7 +132,8 @@ namespace personal.io.filesystemwatcher
         }
 
         /// <summary>
-        /// Throws NullReferenceException if the client or folder was never registered.
+        /// Throws NullReferenceException if the client was never registered. A folder that did not
+        /// exist when it was registered has no watcher to stop.
         /// </summary>
         public void UnRegister(IFileSystemWatcherEx client,string folderPath)
         {
@@ -144,6 +145,7 @@ namespace personal.io.filesystemwatcher
 
             //remove watcher
             DoubleLinkedListItem watcherPresence = watchers[folderPath];
+            if (watcherPresence == null) return;
             watchersList = (DoubleLinkedList)watcherPresence.Value;
             watchersList.Remove(client);
             // Count 1 means only the "watcher" entry is left, so the watcher is stopped and the
@@ -252,12 +254,12 @@ namespace personal.io.filesystemwatcher
                 // Waits until the new file can be opened for reading and its length stays the same
                 // for 250 ms, so clients get a finished file (under Mono a file being written can
                 // already be opened). It retries with no limit, blocking this event thread while
-                // another process holds or writes the file.
+                // another process holds or writes the file, and stops once the file is gone.
                 if (File.Exists(e.FullPath))
                 {
                     FileStream stream = null;
                     bool fileReady = false;
-                    while (!fileReady)
+                    while (!fileReady && File.Exists(e.FullPath))
                     {
                         try
                         {
