@@ -162,8 +162,17 @@ namespace lanvatec.util
 									originalImageStream = this.getStreamFromUri( "http://" + fullURI.Split( ':' ).GetValue( 3 ) );
 
 									orginalImage = null;
+									// An original that is not an image leaves orginalImage null.
 									if( originalImageStream != null )
-										orginalImage = new Bitmap( originalImageStream );
+									{
+										try
+										{
+											orginalImage = new Bitmap( originalImageStream );
+										}
+										catch( ArgumentException ex )
+										{
+										}
+									}
 
 									imageWrapper = new ImageWrapper( image, orginalImage );
 								}

@@ -142,7 +142,8 @@ namespace Dranoro
 
         /// <summary>
         /// Swallows WebException and returns null, so every caller must check for null. new Uri
-        /// throws UriFormatException on a malformed address, and that is not caught.
+        /// throws UriFormatException on a malformed address, and that is not caught. The body is
+        /// returned as a copy in memory and the response is closed, so no connection stays held.
         /// </summary>
         private Stream getStreamFromUri(string uri)
         {
@@ -158,7 +159,13 @@ namespace Dranoro
                 responce = null;
             }
             if (responce != null)
-		        return responce.GetResponseStream();
+            {
+                MemoryStream body = new MemoryStream();
+                using (responce)
+                    responce.GetResponseStream().CopyTo(body);
+                body.Position = 0;
+                return body;
+            }
             return null;
         }
 
@@ -195,8 +202,9 @@ namespace Dranoro
                             {
                                 string thumbnailIP = tempThumbnailAddress + Mcollection[i].ToString().Substring(start, end - start);
                                 Stream thumbnailStream = getStreamFromUri(thumbnailIP);
-                                // thumbnailStream may be null here; the Bitmap constructor is
-                                // given it without a check.
+                                // A thumbnail that could not be fetched is skipped.
+                                if (thumbnailStream == null)
+                                    continue;
                                 Image ui = new Bitmap(thumbnailStream);
                                 Stream originaliStream = null;
                                 Image oi = null;
@@ -210,8 +218,16 @@ namespace Dranoro
                                     oi = null;
                                     if (originaliStream != null)
                                     {
-                                        Image temp = new Bitmap(originaliStream);
-                                        oi = temp;
+                                        // An original that is not an image, such as an error
+                                        // page, leaves oi null, as in getImageFromURI.
+                                        try
+                                        {
+                                            Image temp = new Bitmap(originaliStream);
+                                            oi = temp;
+                                        }
+                                        catch (ArgumentException)
+                                        {
+                                        }
                                     }
                                     iw = new ImageWrapper(ui, oi);
                                 }

@@ -49,14 +49,13 @@ namespace personal.win32
 		}
  
 		/// <summary>
-		/// Pins the object only long enough to read its address and then frees the handle, so the
-		/// returned address may no longer point at the object when it is used.
+		/// Pins the object and returns its address; the object stays in place until the caller
+		/// frees the handle, after the address has been used.
 		/// </summary>
-		private IntPtr VarPtr(Object e)
+		private IntPtr VarPtr(Object e, out System.Runtime.InteropServices.GCHandle GC)
 		{
-			System.Runtime.InteropServices.GCHandle GC = System.Runtime.InteropServices.GCHandle.Alloc(e, System.Runtime.InteropServices.GCHandleType.Pinned);        
+			GC = System.Runtime.InteropServices.GCHandle.Alloc(e, System.Runtime.InteropServices.GCHandleType.Pinned);        
 			IntPtr res = GC.AddrOfPinnedObject();        
-			GC.Free();        
 			return res;
 		}
 
@@ -79,8 +78,9 @@ namespace personal.win32
 
 			hOldWindow=0;
 
+			GCHandle text, copy;
 			data.dwData = 0x547;                              
-			data.lpData = this.VarPtr(strMarshaled);                              
+			data.lpData = this.VarPtr(strMarshaled, out text);                              
 			// Byte count for UTF-16 text, two bytes per char, counting the literal marker
 			// characters too.
 			data.cbData = strMarshaled.Length * 2;              
@@ -91,8 +91,10 @@ namespace personal.win32
 			//Si per algun motiu tenim el missatger obert, enviem l'event.      
 			if (hOldWindow > 0) 
 			{                  
-				SendMessage(hOldWindow, WM_COPYDATA, 0, this.VarPtr(data));              
+				SendMessage(hOldWindow, WM_COPYDATA, 0, this.VarPtr(data, out copy));              
+				copy.Free();
 			}          
+			text.Free();
 		}
 
 	}

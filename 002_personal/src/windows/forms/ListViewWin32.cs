@@ -110,7 +110,8 @@ namespace personal.windows.forms
 		/// </summary>
 		public void clearRestrictionsOnColumnWidth()
 		{
-			IEnumerator enumerator = restrictionsOnColumnsWidth.Keys.GetEnumerator();
+			// The keys are copied first: setting a value while enumerating the table's own keys throws.
+			IEnumerator enumerator = new ArrayList(restrictionsOnColumnsWidth.Keys).GetEnumerator();
 			while (enumerator.MoveNext())
 			{
 				int index = (int) enumerator.Current;
