@@ -79,7 +79,7 @@ namespace Dranoro
 
         private string getStreamFromGoogleQuery(string query)
         {
-            string targetAddress = "http://images.google.ca/images?q=" + query +"&hl=en";
+            string targetAddress = "http://images.google.ca/images?q=" + Uri.EscapeDataString(query) +"&hl=en";
             return getStringFromUri(targetAddress);
         }
 
@@ -135,9 +135,9 @@ namespace Dranoro
                 request = (HttpWebRequest)HttpWebRequest.Create(uri+"?"+data);
             }
             
-            // read the web response's stream
-            StreamReader sr = new StreamReader(request.GetResponse().GetResponseStream());
-            return sr.ReadToEnd();
+            // read the web response's stream; closing the reader closes the response
+            using (StreamReader sr = new StreamReader(request.GetResponse().GetResponseStream()))
+                return sr.ReadToEnd();
         }
 
         /// <summary>

@@ -111,8 +111,7 @@ namespace personal.media {
         }
         public void Dispose() {
             if (this.oAudio!=null) {
-                // If the file was removed after loading, the audio object is left undisposed.
-                if ( (!this.oAudio.Disposed) && (File.Exists(this._loadedFileName)) ) {
+                if ( !this.oAudio.Disposed ) {
                     this.oAudio.Ending -= new EventHandler(oAudio_Ending);
                     this.oAudio.Dispose();
                     this.isPlaying = false;

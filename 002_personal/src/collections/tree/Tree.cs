@@ -341,11 +341,12 @@ namespace personal.collections.tree
 			parent.removeLeaf(toRemove);
 			foreach (Leaf removed in toRemove)
 			{
-				// Only leaves left with no parent are unregistered. The ID-change handler stays
-				// attached here, unlike in removeSubBranchAndLeafFromTree.
+				// Only leaves left with no parent are unregistered, with their ID-change handler,
+				// as in removeSubBranchAndLeafFromTree.
 				if (removed.getParentsCount() == 0)
 				{
 					_leaves.Remove(removed.getID());
+					removed.contentChangedID -= new OnContentChangeID(content_changedID);
 				}
 			}
 		}
@@ -365,6 +366,7 @@ namespace personal.collections.tree
 				foreach (Leaf leaf in leaves)
 				{
 					_leaves.Remove(leaf.getID());
+					leaf.contentChangedID -= new OnContentChangeID(content_changedID);
 				}
 			}
 		}

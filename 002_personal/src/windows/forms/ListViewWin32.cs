@@ -196,6 +196,7 @@ namespace personal.windows.forms
 					}
 				}
 			}
+			gfx.Dispose();
 
 			// redimensionne les colonnes
 			for (int i = 0; i < columnsCount; i++)
