@@ -68,9 +68,13 @@ namespace lanvatec.Tests
 			string c = Songs.Mp3(Path.Combine(folder, "sub", "c.mp3"), 3, null, null, null, "Artist C");
 			string m3u = Path.Combine(folder, "list.m3u");
 			File.WriteAllText(m3u, "#EXTM3U\n#EXTINF:2,Song A\n" + a + "\n#EXTINF:-1,Song C\n" + c + "\n");
+			// A plain playlist: paths relative to its folder, one length without a title.
+			string plain = Path.Combine(folder, "plain.m3u");
+			File.WriteAllText(plain, "b.wav\n" + Path.Combine("sub", "c.mp3") + "\n#EXTINF:2\na.mp3\n");
 			MediaLibrary.Tree.clear();
 			Playlist fromFolder = Add("Folder", MediaLibrary.Tree.getRoot());
 			Playlist imported = Add("Imported", MediaLibrary.Tree.getRoot());
+			Playlist importedPlain = Add("Plain", MediaLibrary.Tree.getRoot());
 			using (Form form = new Form())
 			{
 				TreeListView view = TreeListViewTests.Library(form);
@@ -82,6 +86,8 @@ namespace lanvatec.Tests
 				WaitFor(() => MediaLibrary.Tree.getLeavesCount(fromFolder) == 3);
 				new AddLeavesAndBranchesFromLibraryFileToPlaylist(m3u, imported, "Import").start();
 				WaitFor(() => MediaLibrary.Tree.getLeavesCount(imported) == 2);
+				new AddLeavesAndBranchesFromLibraryFileToPlaylist(plain, importedPlain, "Import plain").start();
+				WaitFor(() => MediaLibrary.Tree.getLeavesCount(importedPlain) == 3);
 
 				WaitFor(() => view.listView.Items.Count == 3 && view.treeView.Nodes[0].Text == "Library (3)");
 				MP3Item song = Mp3(MediaLibrary.Tree.getLeaf(a));

@@ -38,12 +38,23 @@ namespace lanvatec.threading
 				using(TextReader sr = new StreamReader(_libraryFileFromWitchToGetLeavesAndBranches)) {
 					//Playlist is a M3U format
 					if(_libraryFileExtensionToParse == ".m3u") {				
-						sr.ReadLine();
 						string line;
 						int notfound = 0;
+						// Each song is a path line, relative to the playlist's folder or not. In an
+						// extended playlist "#EXTINF:length,title" comes before it; other lines
+						// starting with "#", such as the "#EXTM3U" header, are comments.
 						while ((line = sr.ReadLine())!= null) {
-							string[] m3uComponents = (line.Substring(8)).Split(new char[] {','}, 2);
-							string n = sr.ReadLine();
+							string[] m3uComponents = new string[] {"-1"};
+							string n = line;
+							if(line.StartsWith("#EXTINF:")) {
+								m3uComponents = (line.Substring(8)).Split(new char[] {','}, 2);
+								n = sr.ReadLine();
+							} else if(line.StartsWith("#")) {
+								continue;
+							}
+							if(n != null) {
+								n = Path.Combine(Path.GetDirectoryName(_libraryFileFromWitchToGetLeavesAndBranches), n);
+							}
 							if(File.Exists(n)) {
 								l = MediaLibrary.Tree.getLeaf(n);		
 								if(l == null) {
@@ -59,7 +70,9 @@ namespace lanvatec.threading
 									} else {
 										mp3l.duration = MP3PlayerWrapper.getInstance().getDuration(mp3l.filePath);
 									}
-									mp3l.name = m3uComponents[1];
+									if(m3uComponents.Length > 1) {
+										mp3l.name = m3uComponents[1];
+									}
 								}						
 								itemsToAdd.Add(l);
 								if(itemsToAdd.Count == NUMBER_OF_ITEMS_IN_BATCH) {
