@@ -31,52 +31,54 @@ namespace lanvatec
 
 			try
 			{
-				System.IO.Stream serializationFile = System.IO.File.Open(filePath, System.IO.FileMode.Create);
+				using(System.IO.Stream serializationFile = System.IO.File.Open(filePath, System.IO.FileMode.Create))
+				{
 		
-				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new BinaryFormatter();
+					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new BinaryFormatter();
 
-				// 12 equals the number of name/value pairs written below.
-				binaryFormatter.Serialize(serializationFile, 12);
+					// 12 equals the number of name/value pairs written below.
+					binaryFormatter.Serialize(serializationFile, 12);
 
-				binaryFormatter.Serialize(serializationFile, "SHOW_LANVATEC_SONG_IN_MESSENGER");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SHOW_LANVATEC_SONG_IN_MESSENGER);
+					binaryFormatter.Serialize(serializationFile, "SHOW_LANVATEC_SONG_IN_MESSENGER");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SHOW_LANVATEC_SONG_IN_MESSENGER);
 
-				binaryFormatter.Serialize(serializationFile, "PLAY_SONG_AT_STARTUP");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP);
+					binaryFormatter.Serialize(serializationFile, "PLAY_SONG_AT_STARTUP");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.PLAY_SONG_AT_STARTUP);
 
-				binaryFormatter.Serialize(serializationFile, "SHOW_NUMBER_OF_SONGS_IN_PLAYLIST");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST);
+					binaryFormatter.Serialize(serializationFile, "SHOW_NUMBER_OF_SONGS_IN_PLAYLIST");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SHOW_NUMBER_OF_SONGS_IN_PLAYLIST);
 
-				binaryFormatter.Serialize(serializationFile, "TREEVIEW_WIDTH");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.TREEVIEW_WIDTH);
+					binaryFormatter.Serialize(serializationFile, "TREEVIEW_WIDTH");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.TREEVIEW_WIDTH);
 
-				binaryFormatter.Serialize(serializationFile, "SOFTWARE_WIDTH");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_WIDTH);
+					binaryFormatter.Serialize(serializationFile, "SOFTWARE_WIDTH");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_WIDTH);
 
-				binaryFormatter.Serialize(serializationFile, "SOFTWARE_HEIGHT");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_HEIGHT);
+					binaryFormatter.Serialize(serializationFile, "SOFTWARE_HEIGHT");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_HEIGHT);
 
-				binaryFormatter.Serialize(serializationFile, "SOFTWARE_WINDOW_STATE");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_WINDOW_STATE);
+					binaryFormatter.Serialize(serializationFile, "SOFTWARE_WINDOW_STATE");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_WINDOW_STATE);
 
-				binaryFormatter.Serialize(serializationFile, "SOFTWARE_LEFT");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_LEFT);
+					binaryFormatter.Serialize(serializationFile, "SOFTWARE_LEFT");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_LEFT);
 
-				binaryFormatter.Serialize(serializationFile, "SOFTWARE_TOP");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_TOP);
+					binaryFormatter.Serialize(serializationFile, "SOFTWARE_TOP");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.SOFTWARE_TOP);
 
-				binaryFormatter.Serialize(serializationFile, "OBTAIN_ALBUM_IMAGE_FROM_WEB");
-				binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.OBTAIN_ALBUM_IMAGE_FROM_WEB);
+					binaryFormatter.Serialize(serializationFile, "OBTAIN_ALBUM_IMAGE_FROM_WEB");
+					binaryFormatter.Serialize(serializationFile, Common.OPTIONS_CURRENT.OBTAIN_ALBUM_IMAGE_FROM_WEB);
 
-				// These two values come from Common directly, not from OPTIONS_CURRENT.
-				binaryFormatter.Serialize(serializationFile, "LISTVIEW_COLUMNS_WIDTH");
-				binaryFormatter.Serialize(serializationFile, Common.LISTVIEW_COLUMNS_WIDTH);
+					// These two values come from Common directly, not from OPTIONS_CURRENT.
+					binaryFormatter.Serialize(serializationFile, "LISTVIEW_COLUMNS_WIDTH");
+					binaryFormatter.Serialize(serializationFile, Common.LISTVIEW_COLUMNS_WIDTH);
 
-				binaryFormatter.Serialize(serializationFile, "LAST_USED_NODE");
-				binaryFormatter.Serialize(serializationFile, Common.LAST_USED_NODE);
+					binaryFormatter.Serialize(serializationFile, "LAST_USED_NODE");
+					binaryFormatter.Serialize(serializationFile, Common.LAST_USED_NODE);
 
-				serializationFile.Flush();
-				serializationFile.Close();
+					serializationFile.Flush();
+					serializationFile.Close();
+				}
 			}
 			catch(Exception)
 			{
@@ -99,15 +101,17 @@ namespace lanvatec
 
 			try
 			{
-				System.IO.Stream serializationFile = System.IO.File.Open(filePath, System.IO.FileMode.Create);
+				using(System.IO.Stream serializationFile = System.IO.File.Open(filePath, System.IO.FileMode.Create))
+				{
 		
-				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new BinaryFormatter();
+					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new BinaryFormatter();
 
-				binaryFormatter.Serialize(serializationFile, MP3PlayerWrapper.getInstance().Volume);
-				binaryFormatter.Serialize(serializationFile, MP3PlayerWrapper.getInstance().Balance);
+					binaryFormatter.Serialize(serializationFile, MP3PlayerWrapper.getInstance().Volume);
+					binaryFormatter.Serialize(serializationFile, MP3PlayerWrapper.getInstance().Balance);
 
-				serializationFile.Flush();
-				serializationFile.Close();
+					serializationFile.Flush();
+					serializationFile.Close();
+				}
 			}
 			catch(Exception)
 			{
@@ -136,16 +140,18 @@ namespace lanvatec
 
 			try
 			{
-				System.IO.Stream serializationFile = System.IO.File.Open(filePath, System.IO.FileMode.Create);
+				using(System.IO.Stream serializationFile = System.IO.File.Open(filePath, System.IO.FileMode.Create))
+				{
 		
-				System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new BinaryFormatter();
+					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter binaryFormatter = new BinaryFormatter();
 
-				object[] objects = {MediaLibrary.Tree, FileSystemWatcherManager.Instance};
+					object[] objects = {MediaLibrary.Tree, FileSystemWatcherManager.Instance};
 
-				binaryFormatter.Serialize(serializationFile, objects);
+					binaryFormatter.Serialize(serializationFile, objects);
 
-				serializationFile.Flush();
-				serializationFile.Close();
+					serializationFile.Flush();
+					serializationFile.Close();
+				}
 			}
 			catch(Exception)
 			{

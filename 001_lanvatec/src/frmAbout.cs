@@ -44,6 +44,10 @@ namespace lanvatec
 				{
 					components.Dispose();
 				}
+				if(_logoImage != null)
+				{
+					_logoImage.Dispose();
+				}
 			}
 			base.Dispose( disposing );
 		}

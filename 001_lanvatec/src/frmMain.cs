@@ -699,6 +699,8 @@ namespace lanvatec
                 g.Clear(treeListView1.listView.BackColor);
                 g.DrawImage(img, new Rectangle(new Point(0,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                 treeListView1.listViewImageList.Images.Add(bmp);
+                g.Dispose();
+                img.Dispose();
             }
             if (System.IO.File.Exists(s2))
             {
@@ -708,6 +710,8 @@ namespace lanvatec
                 g.Clear(treeListView1.listView.BackColor);
                 g.DrawImage(img, new Rectangle(new Point(0,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                 treeListView1.listViewImageList.Images.Add(bmp);
+                g.Dispose();
+                img.Dispose();
             }
             if (System.IO.File.Exists(s3))
             {
@@ -717,6 +721,8 @@ namespace lanvatec
                 g.Clear(treeListView1.listView.BackColor);
                 g.DrawImage(img, new Rectangle(new Point(0,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                 treeListView1.listViewImageList.Images.Add(bmp);
+                g.Dispose();
+                img.Dispose();
             }
 
             // From here on the images go to the tree view's image list, in the order folder,
@@ -729,6 +735,8 @@ namespace lanvatec
                 g.Clear(treeListView1.listView.BackColor);
                 g.DrawImage(img, new Rectangle(new Point(0,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                 treeListView1.treeViewImageList.Images.Add(bmp);
+                g.Dispose();
+                img.Dispose();
             }
             if (System.IO.File.Exists(s5))
             {
@@ -738,6 +746,8 @@ namespace lanvatec
                 g.Clear(treeListView1.listView.BackColor);
                 g.DrawImage(img, new Rectangle(new Point(0,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                 treeListView1.treeViewImageList.Images.Add(bmp);
+                g.Dispose();
+                img.Dispose();
             }
             if (System.IO.File.Exists(s6))
             {
@@ -747,6 +757,8 @@ namespace lanvatec
                 g.Clear(treeListView1.listView.BackColor);
                 g.DrawImage(img, new Rectangle(new Point(0,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                 treeListView1.treeViewImageList.Images.Add(bmp);
+                g.Dispose();
+                img.Dispose();
             }
             if (System.IO.File.Exists(s7))
             {
@@ -756,6 +768,8 @@ namespace lanvatec
                 g.Clear(treeListView1.listView.BackColor);
                 g.DrawImage(img, new Rectangle(new Point(0,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                 treeListView1.treeViewImageList.Images.Add(bmp);
+                g.Dispose();
+                img.Dispose();
             }
             if (System.IO.File.Exists(s8))
             {
@@ -765,6 +779,8 @@ namespace lanvatec
                 g.Clear(treeListView1.listView.BackColor);
                 g.DrawImage(img, new Rectangle(new Point(0,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                 treeListView1.treeViewImageList.Images.Add(bmp);
+                g.Dispose();
+                img.Dispose();
             }
 
             //Bar_Background
@@ -886,6 +902,7 @@ namespace lanvatec
                     outside_g.DrawImage(img, new Rectangle(new Point(i,0), img.Size), new Rectangle(new Point(0,0), img.Size), GraphicsUnit.Pixel);
                     i += img.Width;
                 }
+                outside_g.Dispose();
                 DrawingPool.getInstance().setObject("Bar_Background_512", bar_512);
             }
 

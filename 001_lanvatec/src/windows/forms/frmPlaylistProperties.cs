@@ -127,6 +127,7 @@ namespace lanvatec.windows.forms
 					true, 32,  
 					 NotifyFilters.FileName |NotifyFilters.DirectoryName |NotifyFilters.LastWrite);
 			}
+			myDialog.Dispose();
 			// Rebuilt whether or not a folder was chosen.
 			this.Refresh();
 		}

@@ -189,7 +189,7 @@ namespace lanvatec.windows.forms.playercontrol
 					System.Drawing.Drawing2D.LinearGradientBrush bg = (System.Drawing.Drawing2D.LinearGradientBrush)DrawingPool.getInstance().getObject("Main_Background");
 					if(bg != null)
 					{
-						bg.TranslateTransform(-Location.X, Location.Y);
+						bg.TranslateTransform(-Location.X, -Location.Y);
 						e.Graphics.FillRectangle(bg, new Rectangle(new Point(0, 0), Size));
 						bg.ResetTransform();
 					}

@@ -289,7 +289,7 @@ namespace lanvatec.windows.forms.playercontrol
 			{
 				// Offsets the shared brush by this control's position and resets it afterwards,
 				// since the pooled brush is reused.
-				lgb.TranslateTransform(- this.Location.X, + this.Location.Y);
+				lgb.TranslateTransform(- this.Location.X, - this.Location.Y);
 				e.Graphics.FillRectangle(lgb, new Rectangle(new Point(0,0), this.Size));	
 				lgb.ResetTransform();
 			}

@@ -370,7 +370,7 @@ namespace lanvatec.windows.forms.playercontrol
 			{
 				// Offsets the shared brush by the control's position, then resets it, because
 				// other controls reuse the same pooled brush.
-				lgb.TranslateTransform(- this.Location.X, + this.Location.Y);
+				lgb.TranslateTransform(- this.Location.X, - this.Location.Y);
 				e.Graphics.FillRectangle(lgb, new Rectangle(new Point(0,0), this.Size));	
 				lgb.ResetTransform();
 			}
@@ -386,7 +386,7 @@ namespace lanvatec.windows.forms.playercontrol
 			LinearGradientBrush lgb = (LinearGradientBrush) DrawingPool.getInstance().getObject("Main_Background");
 			if (lgb != null) 
 			{
-				lgb.TranslateTransform(- this.Location.X, + this.Location.Y);
+				lgb.TranslateTransform(- this.Location.X, - this.Location.Y);
 				e.Graphics.FillRectangle(lgb, new Rectangle(new Point(0,0), this.Size));	
 				lgb.ResetTransform();
 			}

@@ -201,8 +201,11 @@ namespace lanvatec.windows.forms.playercontrol
 			}
 			if (isMute)
 			{
-				e.Graphics.DrawLine(new Pen(Color.Red, 3), 0, 0, Volume.Width, Volume.Height);
-				e.Graphics.DrawLine(new Pen(Color.Red, 3), Volume.Width, 0, 0, Volume.Height);
+				using (Pen pen = new Pen(Color.Red, 3))
+				{
+					e.Graphics.DrawLine(pen, 0, 0, Volume.Width, Volume.Height);
+					e.Graphics.DrawLine(pen, Volume.Width, 0, 0, Volume.Height);
+				}
 			}
 		}
 		#endregion 'Volume Bar'
@@ -313,7 +316,7 @@ namespace lanvatec.windows.forms.playercontrol
 			{
 				// Offsets the pooled brush by this control's position so the gradient lines up,
 				// then resets it so the next use starts untransformed.
-				linearGradientBrush.TranslateTransform(-(float)this.Location.X, (float)this.Location.Y);
+				linearGradientBrush.TranslateTransform(-(float)this.Location.X, -(float)this.Location.Y);
 				e.Graphics.FillRectangle(linearGradientBrush, new Rectangle(new Point(0,0), this.Size));
 				linearGradientBrush.ResetTransform();
 			}

@@ -100,6 +100,7 @@ namespace lanvatec.windows.forms.treelistview {
 			// in hook.
 			_branch.branchAdded -= new OnAddBranch(this.branchAdded);
 			_branch.branchRemoved -= new OnRemoveBranch(this.branchRemoved);
+			_branch.branchRenamed -= new OnRenameBranch(this.branchRenamed);
 			_branch.leafAdded -= new OnAddLeaf(this.leafAdded);
 			_branch.leafRemoved -= new OnRemoveLeaf(this.leafRemoved);
 			branch.branchActivated -= new OnActivateBranch(this.branchActivated);
