@@ -126,6 +126,7 @@ namespace lanvatec.Tests
 				Assert.Equal("Jazz (0)", node.Text);
 
 				Item(view.treeViewContextMenu, "Delete").PerformClick();
+				Assert.Null(node.branch.getParent());
 				Assert.Equal(0, MediaLibrary.Tree.getBranchesCount());
 				Assert.Empty(view.treeView.Nodes[0].Nodes);
 				Assert.Same(view.treeView.Nodes[0], view.treeView.SelectedNode);
@@ -212,6 +213,11 @@ namespace lanvatec.Tests
 			Assert.False(heavy.isActive());
 			MediaLibrary.Tree.activateBranch(rock);
 			Assert.True(heavy.isActive());
+
+			Leaf song = TreeListViewTests.Song(Songs.Folder(), "a", heavy);
+			MediaLibrary.Tree.moveBranch(heavy, hard, rock);
+			Assert.Same(rock, heavy.getParent());
+			Assert.True(song.hasActiveParent());
 		}
 
 		[Fact]

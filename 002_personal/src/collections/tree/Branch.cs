@@ -274,6 +274,7 @@ namespace personal.collections.tree
 
 			//Propaguem l'esdeveniment d'eliminar la branca i les fulles de la branca a tota la branca.
 			propagateBranchRemovedEvent(b);
+			b._parent = null;
 		}
 
 		internal void activateBranch()
@@ -529,6 +530,11 @@ namespace personal.collections.tree
 
 			//Actualitzem l'estat.
 			this._isInheritedActive = parent.isActive();
+			// Leaves detached when this branch was removed from another parent get it back.
+			foreach(Leaf l in this._leaves.GetValueList())
+			{
+				l.addParent(this);
+			}
 			foreach(Branch b in this._branches)
 			{
 				b.setParent(this);
