@@ -4,7 +4,7 @@ namespace personal.io.fileinfo.mp3
 {
     public abstract class AID3TAG
     {
-        private const byte ISO_8891_1 = 0;
+        private const byte ISO_8859_1 = 0;
         private const byte UTF_16_Unicode = 1;
         private const byte UTF_16BE_Unicode = 2;
         private const byte UTF_8 = 3;
@@ -17,8 +17,7 @@ namespace personal.io.fileinfo.mp3
         {
             switch (Encoding)
             {
-                // Byte 0 is ISO-8859-1 even though the constant name says 8891.
-                case ISO_8891_1: return System.Text.Encoding.GetEncoding("iso-8859-1");
+                case ISO_8859_1: return System.Text.Encoding.GetEncoding("iso-8859-1");
                 case UTF_16_Unicode: return System.Text.Encoding.Unicode;
                 case UTF_16BE_Unicode: return System.Text.Encoding.BigEndianUnicode;
                 case UTF_8: return System.Text.Encoding.UTF8;
