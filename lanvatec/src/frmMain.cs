@@ -518,11 +518,11 @@ namespace lanvatec
 
 				if (this.WindowState == FormWindowState.Maximized)
 				{
-					Common.OPTIONS_CURRENT.SOFTWARE_WINDOW_STATE = 0;
+					Common.OPTIONS_CURRENT.SOFTWARE_WINDOW_STATE = Common.Options.SOFTWARE_WINDOW_STATE_MAXIMIZED;
 				}
 				else
 				{
-					Common.OPTIONS_CURRENT.SOFTWARE_WINDOW_STATE = 1;
+					Common.OPTIONS_CURRENT.SOFTWARE_WINDOW_STATE = Common.Options.SOFTWARE_WINDOW_STATE_NORMAL;
 				}
 			}
 		}
@@ -586,9 +586,7 @@ namespace lanvatec
 
 			treeListView1.treeView.Width = Common.OPTIONS_LOADED.TREEVIEW_WIDTH;
 
-			// A stored SOFTWARE_WINDOW_STATE of 0 means maximized and 1 means normal, matching
-			// what frmMain_Resize writes.
-			if (Common.OPTIONS_LOADED.SOFTWARE_WINDOW_STATE == 0)
+			if (Common.OPTIONS_LOADED.SOFTWARE_WINDOW_STATE == Common.Options.SOFTWARE_WINDOW_STATE_MAXIMIZED)
 			{
 				this.WindowState = FormWindowState.Maximized;
 			}
@@ -639,19 +637,19 @@ namespace lanvatec
 			if (treeListView1.treeView.Nodes.Count == 0)
 			{
 				// -- Create a TreeNode from the data structure
-				treeListView1.treeView.Nodes.Add(new PlaylistTreeNode(treeListView1, 0, MediaLibrary.Tree.getRoot()));
+				treeListView1.treeView.Nodes.Add(new PlaylistTreeNode(treeListView1, TreeListView_Common.TREEVIEW_PLAYLIST_DEFAULT, MediaLibrary.Tree.getRoot()));
 			}
 			else
 			{
                 // Before we do this we need to take out all listeners
 				// we registered in the PlaylistTreeNode constructor
-				((PlaylistTreeNode)this.treeListView1.treeView.Nodes[0]).unhook();
+				((PlaylistTreeNode)this.treeListView1.treeView.Nodes[TreeListView_Common.TREEVIEW_ROOT_NODE]).unhook();
 				this.treeListView1.treeView.Nodes.Clear();
 				this.treeListView1.listView.Items.Clear();
-				treeListView1.treeView.Nodes.Add(new PlaylistTreeNode(treeListView1, 0, MediaLibrary.Tree.getRoot()));
+				treeListView1.treeView.Nodes.Add(new PlaylistTreeNode(treeListView1, TreeListView_Common.TREEVIEW_PLAYLIST_DEFAULT, MediaLibrary.Tree.getRoot()));
 			}
 
-			treeListView1.treeView.SelectedNode = treeListView1.treeView.Nodes[0];
+			treeListView1.treeView.SelectedNode = treeListView1.treeView.Nodes[TreeListView_Common.TREEVIEW_ROOT_NODE];
 
 			// This runs after the root node exists, so nodes for the tree contents can attach to
 			// it.
@@ -940,7 +938,7 @@ namespace lanvatec
 			}
 			catch (Exception)
 			{
-				this.treeListView1.treeView.SelectedNode = this.treeListView1.treeView.Nodes[0];
+				this.treeListView1.treeView.SelectedNode = this.treeListView1.treeView.Nodes[TreeListView_Common.TREEVIEW_ROOT_NODE];
 			}
 		}
 
@@ -966,7 +964,7 @@ namespace lanvatec
 				int[] lastUsedNode = new int[nodeList.Count];
 
 				// -- The first node (the "Library" node) is always numbered 0
-				lastUsedNode[0] = 0;
+				lastUsedNode[0] = TreeListView_Common.TREEVIEW_ROOT_NODE;
 
 				// -- Map the node path
 				for (int i=1; i<nodeList.Count; i++)

@@ -324,7 +324,7 @@ namespace lanvatec.windows.forms.playercontrol
 			// then advance to the next song.
 			mp3.lastPlayedDate = System.DateTime.Now;
 			mp3.playCount = mp3.playCount + 1;
-			mp3.sendContentWasChanged(1);
+			mp3.sendContentWasChanged(MP3Item.CHANGED_COUNT_EVENT);
 			MSNMessenger7Win32Wrapper.sendClearMessage();
 			PickerManager.getInstance().next();
 		}
@@ -349,9 +349,9 @@ namespace lanvatec.windows.forms.playercontrol
 			// so playback continues.
 			mp3 = MP3PlayerWrapper.getInstance().Current;
 			if (error.Equals("Corrupted"))
-				mp3.state = 2;
+				mp3.state = MP3Item.STATE_CORRUPTED;
 			else if (error.Equals("Missing"))
-				mp3.state = 1;
+				mp3.state = MP3Item.STATE_MISSING;
 			
 			MSNMessenger7Win32Wrapper.sendClearMessage();
 			mp3.sendContentWasChanged();

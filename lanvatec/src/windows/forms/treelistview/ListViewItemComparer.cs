@@ -155,15 +155,15 @@ namespace lanvatec.windows.forms.treelistview
 						y1 = item2.id3.URL;
 						result = stringCompare(x1, y1);
 						break;
-					case 13:
+					case (int)LISTVIEW_COLUMN_NAMES.PLAYCOUNTINDEX:
 						result = item1.playCount - item2.playCount;
 						break;
-					case 14:
+					case (int)LISTVIEW_COLUMN_NAMES.DURATION:
 						// Scaled by 1000 before the int cast so fractional differences survive: a
 						// gap of 0.25 gives 250, while any gap under 0.001 gives 0.
 						result = (int)((item1.duration - item2.duration) * 1000);
 						break;
-					case 15:
+					case (int)LISTVIEW_COLUMN_NAMES.QUEUEINDEX:
 						if (item1.queue == item2.queue)
 						{
 							result = 0;
@@ -181,7 +181,7 @@ namespace lanvatec.windows.forms.treelistview
 							result = item1.queue - item2.queue;
 						}
 						break;
-					case 16:
+					case (int)LISTVIEW_COLUMN_NAMES.FILENAME:
 						x1 = item1.name;
 						y1 = item2.name;
 						result = stringCompare(x1, y1);

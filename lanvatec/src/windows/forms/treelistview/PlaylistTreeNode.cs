@@ -135,7 +135,7 @@ namespace lanvatec.windows.forms.treelistview {
 				_treeListView.treeView.BeginInvoke(new OnAddBranch(branchAdded), new object[] { b, parent });
 				return;
 			} else {
-				PlaylistTreeNode playlistNode = new PlaylistTreeNode(_treeListView, 0, b);
+				PlaylistTreeNode playlistNode = new PlaylistTreeNode(_treeListView, TreeListView_Common.TREEVIEW_PLAYLIST_DEFAULT, b);
 				Nodes.Add(playlistNode);
 				TreeView.SelectedNode = playlistNode;
 			}

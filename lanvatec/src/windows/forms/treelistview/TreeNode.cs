@@ -112,7 +112,7 @@ namespace lanvatec.windows.forms.treelistview {
                 // thread, and the call returns without waiting for it.
                 _treeListView.treeView.BeginInvoke(new OnAddBranch(branchAdded), new object[] { b, parent });
             } else {
-                child = new TreeNode(_treeListView, 0, b);
+                child = new TreeNode(_treeListView, TreeListView_Common.TREEVIEW_PLAYLIST_DEFAULT, b);
                 Nodes.Add(child);
                 TreeView.SelectedNode = child;
                 Expand();
