@@ -21,7 +21,7 @@ namespace lanvatec
 					n = (int)bin.Deserialize(stream);
 					for(int i = 0;i<n;i++) {
 						string s = (string)bin.Deserialize(stream);
-						object o = (object)bin.Deserialize(stream);
+						object o = bin.Deserialize(stream);
 						if(s.Equals("SHOW_LANVATEC_SONG_IN_MESSENGER")) {
 							Common.OPTIONS_LOADED.SHOW_LANVATEC_SONG_IN_MESSENGER = (bool)o;
 						} else if(s.Equals("PLAY_SONG_AT_STARTUP")) {

@@ -66,7 +66,7 @@ namespace lanvatec.threading
 										mp3l.id3 = new personal.io.fileinfo.mp3.ID3TAG(mp3l.id3v1,mp3l.id3v2);
 									}						
 									if(m3uComponents[0] != "-1") {													
-										mp3l.duration = System.Double.Parse(m3uComponents[0].ToString());
+										mp3l.duration = System.Double.Parse(m3uComponents[0]);
 									} else {
 										mp3l.duration = MP3PlayerWrapper.getInstance().getDuration(mp3l.filePath);
 									}

@@ -54,9 +54,9 @@ namespace lanvatec.util.picker
 		public void addItem(MP3Item mp3)
 		{
 			// Duplicates are ignored. A third distinct item gets queue number 3.
-			if(!listOfLeaves.Contains((Object)mp3))
+			if(!listOfLeaves.Contains(mp3))
 			{
-				listOfLeaves.Add((Object)mp3);
+				listOfLeaves.Add(mp3);
                 mp3.queue = listOfLeaves.Count;
                 mp3.sendContentWasChanged();
                 if (queueChanged != null)
@@ -82,9 +82,9 @@ namespace lanvatec.util.picker
 
 		private void rearrangeQueueNumbersOnRemove(MP3Item mp3remove)
 		{
-			if(!listOfLeaves.Contains((Object)mp3remove))return;
+			if(!listOfLeaves.Contains(mp3remove))return;
 
-			int index = listOfLeaves.IndexOf((Object)mp3remove);
+			int index = listOfLeaves.IndexOf(mp3remove);
 			// Taken before the removal so the loop covers the items after it. Removing position 2
 			// of 4 renumbers the last two from 3 and 4 to 2 and 3.
 			int upto = listOfLeaves.Count - 1;

@@ -124,7 +124,7 @@ namespace personal.collections.hashtables
 					Found = false;
 					while (TempKey != null & !Found)
 					{
-						if (TempKey.KeyValue.CompareTo(keyValue) == 0 & TempKey.KeyData.CompareTo((ILinkedListKeyItem)keyData) == 0)
+						if (TempKey.KeyValue.CompareTo(keyValue) == 0 & TempKey.KeyData.CompareTo(keyData) == 0)
 						{
 							//The Key has been found so just take it
 							Found = true;

@@ -243,7 +243,7 @@ namespace personal.collections.tree
 		{
 			Leaf[] leaves = new Leaf[1];
 			leaves[0] = leaf;
-			addLeaf((IList) leaves, parent);
+			addLeaf(leaves, parent);
 		}
 
 		public void addLeaf(IList leaves, Branch parent)
@@ -294,7 +294,7 @@ namespace personal.collections.tree
 		{
 			Leaf[] leaves = new Leaf[1];
 			leaves[0] = leaf;
-			moveLeaf((IList) leaves, parent, newParent);
+			moveLeaf(leaves, parent, newParent);
 		}
 
 		public void moveLeaf(IList leaves, Branch parent, Branch newParent)
@@ -314,7 +314,7 @@ namespace personal.collections.tree
 		{
 			Leaf[] leaves = new Leaf[1];
 			leaves[0] = leaf;
-			removeLeaf((IList) leaves, parent);
+			removeLeaf(leaves, parent);
 		}
 
 		public void removeLeaf(IList leaves, Branch parent)

@@ -17,7 +17,7 @@ namespace personal.io.filesystemwatcher {
         /// cannot be used for ordering.
         /// </summary>
         public int CompareTo(Object obj) {
-            if (this == obj as Object) {
+            if (this == obj) {
                 return 0;
             }
             else {

@@ -212,14 +212,14 @@ namespace lanvatec.windows.forms.playercontrol
 		   
 			if (bg2 != null)
 			{
-				y = ((float)System.Math.Ceiling((double)((picBalance.Height - bg2.Height) / 2f)));
+				y = (float)System.Math.Ceiling((picBalance.Height - bg2.Height) / 2f);
 				e.Graphics.DrawImage(bg2, 0f, y);
 			}
 			
 			int x = start;
 			int w = end - start;
 			
-			y = ((float)System.Math.Ceiling((double)((picBalance.Height - bg1.Height) / 2f)));
+			y = (float)System.Math.Ceiling((picBalance.Height - bg1.Height) / 2f);
 			
 			while (w > 0)
 			{
@@ -240,7 +240,7 @@ namespace lanvatec.windows.forms.playercontrol
 			
 			if (bg3 != null)
 			{
-				y = ((float)System.Math.Ceiling((double)((picBalance.Height - bg3.Height) / 2f)));
+				y = (float)System.Math.Ceiling((picBalance.Height - bg3.Height) / 2f);
 				e.Graphics.DrawImage(bg3, end, y);
 			}
 		}
@@ -308,7 +308,7 @@ namespace lanvatec.windows.forms.playercontrol
 			if (image != null) 
 			{
 			    float y = 0;
-				y = ((float)System.Math.Ceiling((double)((hsrBalance.Height - image.Height) / 2f)));
+				y = (float)System.Math.Ceiling((hsrBalance.Height - image.Height) / 2f);
 				e.Graphics.DrawImage(image, 0f, y);
 			}
 		}
@@ -318,7 +318,7 @@ namespace lanvatec.windows.forms.playercontrol
 			if (image != null) 
 			{
 				float y = 0;
-			    y = ((float)System.Math.Ceiling((double)((Image2.Height - image.Height) / 2f)));
+			    y = (float)System.Math.Ceiling((Image2.Height - image.Height) / 2f);
 				e.Graphics.DrawImage(image, 0f, y);
 			}
 		

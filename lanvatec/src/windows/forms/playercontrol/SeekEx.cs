@@ -235,14 +235,14 @@ namespace lanvatec.windows.forms.playercontrol
 			// image 19 give 2.5, which becomes y = 3.
 			if (bg2 != null)
 			{
-				y = ((float)System.Math.Ceiling((double)((picSeek.Height - bg2.Height) / 2f)));
+				y = (float)System.Math.Ceiling((picSeek.Height - bg2.Height) / 2f);
 				e.Graphics.DrawImage(bg2, 0f, y);
 			}
 			
 			int x = start;
 			int w = end - start;
 			
-			y = ((float)System.Math.Ceiling((double)((picSeek.Height - bg1.Height) / 2f)));
+			y = (float)System.Math.Ceiling((picSeek.Height - bg1.Height) / 2f);
 			
 			while (w > 0)
 			{
@@ -266,7 +266,7 @@ namespace lanvatec.windows.forms.playercontrol
 			
 			if (bg3 != null)
 			{
-				y = ((float)System.Math.Ceiling((double)((picSeek.Height - bg3.Height) / 2f)));
+				y = (float)System.Math.Ceiling((picSeek.Height - bg3.Height) / 2f);
 				e.Graphics.DrawImage(bg3, end, y);
 			}
 		}
@@ -409,7 +409,7 @@ namespace lanvatec.windows.forms.playercontrol
 			if (image != null) 
 			{
 			    float y = 0;
-				y = ((float)System.Math.Ceiling((double)((hsrSeek.Height - image.Height) / 2f)));
+				y = (float)System.Math.Ceiling((hsrSeek.Height - image.Height) / 2f);
 				e.Graphics.DrawImage(image, 0f, y);
 			}
 			

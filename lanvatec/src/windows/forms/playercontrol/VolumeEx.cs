@@ -159,7 +159,7 @@ namespace lanvatec.windows.forms.playercontrol
 			// e.X is relative to the pointer, so this centres the pointer under the cursor. The
 			// result is clamped to 0..(picVolume.Width - hsrVolume.Width), e.g. 0..50 for widths
 			// 88 and 38.
-			int newL = hsrVolume.Left + (e.X - (int)(hsrVolume.Width / 2));
+			int newL = hsrVolume.Left + (e.X - hsrVolume.Width / 2);
 			if (newL < 0)
 			{
 				newL = 0;
@@ -196,7 +196,7 @@ namespace lanvatec.windows.forms.playercontrol
 			Image volumeImage = (Image)DrawingPool.getInstance().getObject("Volume");
 			if (volumeImage != null) 
 			{
-				float lastY = (float)Math.Ceiling((float)((Volume.Height - volumeImage.Height) / 2f));
+				float lastY = (float)Math.Ceiling((Volume.Height - volumeImage.Height) / 2f);
 				e.Graphics.DrawImage(volumeImage, 0, lastY);
 			}
 			if (isMute)
@@ -240,7 +240,7 @@ namespace lanvatec.windows.forms.playercontrol
 			#region Draw The Left Border
 			if (bgLeft != null)
 			{
-				lastY = (float)Math.Ceiling((float)((picVolume.Height - bgLeft.Height) / 2f));
+				lastY = (float)Math.Ceiling((picVolume.Height - bgLeft.Height) / 2f);
 				e.Graphics.DrawImage(bgLeft, 0, lastY);
 			}
 			#endregion Draw The Left Border
@@ -249,7 +249,7 @@ namespace lanvatec.windows.forms.playercontrol
 			int imstart					= leftBorder;
 			int increment				= rightBorder - leftBorder;
 
-			lastY = (float)Math.Ceiling((float)((picVolume.Height - bgJunction.Height) / 2f));
+			lastY = (float)Math.Ceiling((picVolume.Height - bgJunction.Height) / 2f);
 			// Draws whole tiles while they fit. The last tile is drawn scaled to the remaining
 			// width, e.g. a 70-pixel gap with a 512-wide image gives one image 70 wide.
 			while (increment > 0)
@@ -271,7 +271,7 @@ namespace lanvatec.windows.forms.playercontrol
 			#region Draw The Right Border
 			if (bgRight != null)
 			{
-				lastY = (float)Math.Ceiling((float)((picVolume.Height - bgRight.Height) / 2f));
+				lastY = (float)Math.Ceiling((picVolume.Height - bgRight.Height) / 2f);
 				e.Graphics.DrawImage(bgRight, rightBorder, lastY);
 			}
 			#endregion Draw The Right Border
@@ -316,7 +316,7 @@ namespace lanvatec.windows.forms.playercontrol
 			{
 				// Offsets the pooled brush by this control's position so the gradient lines up,
 				// then resets it so the next use starts untransformed.
-				linearGradientBrush.TranslateTransform(-(float)this.Location.X, -(float)this.Location.Y);
+				linearGradientBrush.TranslateTransform(-this.Location.X, -this.Location.Y);
 				e.Graphics.FillRectangle(linearGradientBrush, new Rectangle(new Point(0,0), this.Size));
 				linearGradientBrush.ResetTransform();
 			}
@@ -340,7 +340,7 @@ namespace lanvatec.windows.forms.playercontrol
 			{
 				float lastY    = 0f;
 
-				lastY = (float)Math.Ceiling((float)((hsrVolume.Height - background.Height) / 2f));
+				lastY = (float)Math.Ceiling((hsrVolume.Height - background.Height) / 2f);
 
 				e.Graphics.DrawImage(background, 0, lastY);
 			}

@@ -29,7 +29,7 @@ namespace lanvatec.windows.forms.treelistview
 		/// </summary>
 		public void generateFirstListOfItems()
 		{
-			IEnumerator leaves = (IEnumerator)MediaLibrary.Tree.getLeaves();
+			IEnumerator leaves = MediaLibrary.Tree.getLeaves();
 
 			Leaf leaf;
 			MP3Item mp3;
@@ -39,7 +39,7 @@ namespace lanvatec.windows.forms.treelistview
 				mp3 = (MP3Item)leaf.Content;
 				if( mp3.playCount > 0 )
 				{
-					double playCount = (double)mp3.playCount;
+					double playCount = mp3.playCount;
 					// SortedList rejects duplicate keys, so ties are split by adding 1e-6 until
 					// the key is unused. Example: two songs played 3 times become 3 and 3.000001.
 					while( this.mostPlayed.ContainsKey( playCount ) )
