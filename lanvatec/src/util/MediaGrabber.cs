@@ -376,8 +376,7 @@ namespace lanvatec.util
 			{
 				try
 				{
-					Image image = new Bitmap( stream );
-					return image;
+					return new Bitmap( stream );
 				}
 				catch( ArgumentException ex )
 				{

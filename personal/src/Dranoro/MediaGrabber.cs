@@ -222,8 +222,7 @@ namespace Dranoro
                                         // page, leaves oi null, as in getImageFromURI.
                                         try
                                         {
-                                            Image temp = new Bitmap(originaliStream);
-                                            oi = temp;
+                                            oi = new Bitmap(originaliStream);
                                         }
                                         catch (ArgumentException)
                                         {

@@ -55,8 +55,7 @@ namespace personal.win32
 		private IntPtr VarPtr(Object e, out System.Runtime.InteropServices.GCHandle GC)
 		{
 			GC = System.Runtime.InteropServices.GCHandle.Alloc(e, System.Runtime.InteropServices.GCHandleType.Pinned);        
-			IntPtr res = GC.AddrOfPinnedObject();        
-			return res;
+			return GC.AddrOfPinnedObject();
 		}
 
 		/// <summary>

@@ -68,8 +68,7 @@ namespace lanvatec.util.picker
 			if(!this.listOfLeaves.Contains(mp3)) {
 				return;
 			}
-			int index = -1;				
-			index = this.listOfLeaves.IndexOf(mp3);
+			int index = this.listOfLeaves.IndexOf(mp3);
 			this.listOfLeaves.RemoveAt(index);								
 			if(this.currentIndex >= index) {
 				this.currentIndex--;

@@ -307,8 +307,7 @@ namespace lanvatec.windows.forms.playercontrol
 
 			if (image != null) 
 			{
-			    float y = 0;
-				y = (float)System.Math.Ceiling((hsrBalance.Height - image.Height) / 2f);
+				float y = (float)System.Math.Ceiling((hsrBalance.Height - image.Height) / 2f);
 				e.Graphics.DrawImage(image, 0f, y);
 			}
 		}
@@ -317,8 +316,7 @@ namespace lanvatec.windows.forms.playercontrol
 			Image image = (Image)DrawingPool.getInstance().getObject("Balance");
 			if (image != null) 
 			{
-				float y = 0;
-			    y = (float)System.Math.Ceiling((Image2.Height - image.Height) / 2f);
+				float y = (float)System.Math.Ceiling((Image2.Height - image.Height) / 2f);
 				e.Graphics.DrawImage(image, 0f, y);
 			}
 		

@@ -408,8 +408,7 @@ namespace lanvatec.windows.forms.playercontrol
 
 			if (image != null) 
 			{
-			    float y = 0;
-				y = (float)System.Math.Ceiling((hsrSeek.Height - image.Height) / 2f);
+				float y = (float)System.Math.Ceiling((hsrSeek.Height - image.Height) / 2f);
 				e.Graphics.DrawImage(image, 0f, y);
 			}
 			

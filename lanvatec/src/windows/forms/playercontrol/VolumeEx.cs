@@ -338,9 +338,7 @@ namespace lanvatec.windows.forms.playercontrol
 			}
 			if (background != null) 
 			{
-				float lastY    = 0f;
-
-				lastY = (float)Math.Ceiling((hsrVolume.Height - background.Height) / 2f);
+				float lastY = (float)Math.Ceiling((hsrVolume.Height - background.Height) / 2f);
 
 				e.Graphics.DrawImage(background, 0, lastY);
 			}

@@ -87,7 +87,7 @@ namespace personal.io.fileinfo.mp3
         {
             get {
                 if (_Length == 0)
-                    _Length = (new ID3TAG(null,null)).GetType().GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Length;
+                    _Length = typeof(ID3TAG).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly).Length;
                 return _Length;
             }
         }
