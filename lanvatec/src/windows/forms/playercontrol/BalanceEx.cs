@@ -32,7 +32,7 @@ namespace lanvatec.windows.forms.playercontrol
 		/// <summary>
 		/// Balance icon drawn from the skin, left of the bar.
 		/// </summary>
-		public System.Windows.Forms.PictureBox Image2;
+		public System.Windows.Forms.PictureBox Balance;
 		private System.Windows.Forms.Label lblPercentage;
 		
 		
@@ -63,7 +63,7 @@ namespace lanvatec.windows.forms.playercontrol
 		{
 			this.picBalance = new System.Windows.Forms.PictureBox();
 			this.hsrBalance = new System.Windows.Forms.PictureBox();
-			this.Image2 = new System.Windows.Forms.PictureBox();
+			this.Balance = new System.Windows.Forms.PictureBox();
 			this.lblPercentage = new System.Windows.Forms.Label();
 			this.picBalance.SuspendLayout();
 			this.SuspendLayout();
@@ -110,18 +110,18 @@ namespace lanvatec.windows.forms.playercontrol
 			this.hsrBalance.DragLeave += new System.EventHandler(this.hsrBalance_DragLeave);
 
 			// 
-			// Image2
+			// Balance
 			// 
-			this.Image2.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
-			this.Image2.BackColor = System.Drawing.Color.Transparent;
-			this.Image2.Cursor = System.Windows.Forms.Cursors.Default;
-			this.Image2.ImeMode = System.Windows.Forms.ImeMode.NoControl;
-			this.Image2.Location = new System.Drawing.Point(1, 15);
-			this.Image2.Name = "Image2";
-			this.Image2.Size = new System.Drawing.Size(20, 9);
-			this.Image2.TabIndex = 68;
-			this.Image2.TabStop = false;
-			this.Image2.Paint+= new System.Windows.Forms.PaintEventHandler(this.Image2_Paint);
+			this.Balance.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right;
+			this.Balance.BackColor = System.Drawing.Color.Transparent;
+			this.Balance.Cursor = System.Windows.Forms.Cursors.Default;
+			this.Balance.ImeMode = System.Windows.Forms.ImeMode.NoControl;
+			this.Balance.Location = new System.Drawing.Point(1, 15);
+			this.Balance.Name = "Balance";
+			this.Balance.Size = new System.Drawing.Size(20, 9);
+			this.Balance.TabIndex = 68;
+			this.Balance.TabStop = false;
+			this.Balance.Paint+= new System.Windows.Forms.PaintEventHandler(this.Balance_Paint);
 
 			// 
 			// lblPercentage
@@ -141,7 +141,7 @@ namespace lanvatec.windows.forms.playercontrol
 			this.BackColor = System.Drawing.Color.White;
 			this.Controls.Add(this.lblPercentage);
 			this.Controls.Add(this.picBalance);
-			this.Controls.Add(this.Image2);
+			this.Controls.Add(this.Balance);
 			this.Name = "BalanceEx";
 			this.Size = new System.Drawing.Size(112, 32);
 			this.Paint += new System.Windows.Forms.PaintEventHandler(this.BalanceEx_Paint);
@@ -194,54 +194,54 @@ namespace lanvatec.windows.forms.playercontrol
 		/// </summary>
 		private void picBalance_Paint(object sender, System.Windows.Forms.PaintEventArgs e) 
 		{
-			Image bg1 =  (Image)DrawingPool.getInstance().getObject("Bar_Background_512");
-			Image bg2 =  (Image)DrawingPool.getInstance().getObject("Bar_Background_Left");
-			Image bg3 =  (Image)DrawingPool.getInstance().getObject("Bar_Background_Right");
+			Image bgJunction =  (Image)DrawingPool.getInstance().getObject("Bar_Background_512");
+			Image bgLeft =  (Image)DrawingPool.getInstance().getObject("Bar_Background_Left");
+			Image bgRight =  (Image)DrawingPool.getInstance().getObject("Bar_Background_Right");
 			
 			
-			if (bg1 == null) return;
+			if (bgJunction == null) return;
 			
 			int start = 0;
 			int end = picBalance.Width;
-			if (bg2 != null)
-				start = start + bg2.Width;
-			if(bg3 != null)
-				end = end - bg3.Width;
+			if (bgLeft != null)
+				start = start + bgLeft.Width;
+			if(bgRight != null)
+				end = end - bgRight.Width;
 
 			float y = 0;
 		   
-			if (bg2 != null)
+			if (bgLeft != null)
 			{
-				y = (float)System.Math.Ceiling((picBalance.Height - bg2.Height) / 2f);
-				e.Graphics.DrawImage(bg2, 0f, y);
+				y = (float)System.Math.Ceiling((picBalance.Height - bgLeft.Height) / 2f);
+				e.Graphics.DrawImage(bgLeft, 0f, y);
 			}
 			
 			int x = start;
 			int w = end - start;
 			
-			y = (float)System.Math.Ceiling((picBalance.Height - bg1.Height) / 2f);
+			y = (float)System.Math.Ceiling((picBalance.Height - bgJunction.Height) / 2f);
 			
 			while (w > 0)
 			{
-				if (w >= bg1.Width) 
+				if (w >= bgJunction.Width) 
 				{
-					e.Graphics.DrawImage(bg1, x, y);
-					x = x + bg1.Width;
-					w = w - bg1.Width;
+					e.Graphics.DrawImage(bgJunction, x, y);
+					x = x + bgJunction.Width;
+					w = w - bgJunction.Width;
 				} 
 				else
 				{
-					e.Graphics.DrawImage(bg1, x, y, w, bg1.Height);
+					e.Graphics.DrawImage(bgJunction, x, y, w, bgJunction.Height);
 					x = end;
 					w = 0;
 				}
 			}
 			
 			
-			if (bg3 != null)
+			if (bgRight != null)
 			{
-				y = (float)System.Math.Ceiling((picBalance.Height - bg3.Height) / 2f);
-				e.Graphics.DrawImage(bg3, end, y);
+				y = (float)System.Math.Ceiling((picBalance.Height - bgRight.Height) / 2f);
+				e.Graphics.DrawImage(bgRight, end, y);
 			}
 		}
 		/// <summary>
@@ -311,12 +311,12 @@ namespace lanvatec.windows.forms.playercontrol
 				e.Graphics.DrawImage(image, 0f, y);
 			}
 		}
-		private void Image2_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+		private void Balance_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
 			Image image = (Image)DrawingPool.getInstance().getObject("Balance");
 			if (image != null) 
 			{
-				float y = (float)System.Math.Ceiling((Image2.Height - image.Height) / 2f);
+				float y = (float)System.Math.Ceiling((Balance.Height - image.Height) / 2f);
 				e.Graphics.DrawImage(image, 0f, y);
 			}
 		

@@ -215,59 +215,59 @@ namespace lanvatec.windows.forms.playercontrol
 		/// </summary>
 		private void picSeek_Paint(object sender, System.Windows.Forms.PaintEventArgs e) 
 		{
-			Image bg1 =  (Image)DrawingPool.getInstance().getObject("Bar_Background_512");
-			Image bg2 =  (Image)DrawingPool.getInstance().getObject("Bar_Background_Left");
-			Image bg3 =  (Image)DrawingPool.getInstance().getObject("Bar_Background_Right");
+			Image bgJunction =  (Image)DrawingPool.getInstance().getObject("Bar_Background_512");
+			Image bgLeft =  (Image)DrawingPool.getInstance().getObject("Bar_Background_Left");
+			Image bgRight =  (Image)DrawingPool.getInstance().getObject("Bar_Background_Right");
 			
 			
-			if (bg1 == null) return;
+			if (bgJunction == null) return;
 			
 			int start = 0;
 			int end = picSeek.Width;
-			if (bg2 != null)
-				start = start + bg2.Width;
-			if(bg3 != null)
-				end = end - bg3.Width;
+			if (bgLeft != null)
+				start = start + bgLeft.Width;
+			if(bgRight != null)
+				end = end - bgRight.Width;
 
 			float y = 0;
 		    
 			// Centres the image vertically and rounds up an odd gap. For example, height 24 and
 			// image 19 give 2.5, which becomes y = 3.
-			if (bg2 != null)
+			if (bgLeft != null)
 			{
-				y = (float)System.Math.Ceiling((picSeek.Height - bg2.Height) / 2f);
-				e.Graphics.DrawImage(bg2, 0f, y);
+				y = (float)System.Math.Ceiling((picSeek.Height - bgLeft.Height) / 2f);
+				e.Graphics.DrawImage(bgLeft, 0f, y);
 			}
 			
 			int x = start;
 			int w = end - start;
 			
-			y = (float)System.Math.Ceiling((picSeek.Height - bg1.Height) / 2f);
+			y = (float)System.Math.Ceiling((picSeek.Height - bgJunction.Height) / 2f);
 			
 			while (w > 0)
 			{
-				if (w >= bg1.Width) 
+				if (w >= bgJunction.Width) 
 				{
-					e.Graphics.DrawImage(bg1, x, y);
-					x = x + bg1.Width;
-					w = w - bg1.Width;
+					e.Graphics.DrawImage(bgJunction, x, y);
+					x = x + bgJunction.Width;
+					w = w - bgJunction.Width;
 				} 
 				else
 				{
 					// The last piece is scaled into the remaining width. For example, if 20 px
 					// remain and the tile is 512 wide, the whole tile is drawn squeezed into 20
 					// px.
-					e.Graphics.DrawImage(bg1, x, y, w, bg1.Height);
+					e.Graphics.DrawImage(bgJunction, x, y, w, bgJunction.Height);
 					x = end;
 					w = 0;
 				}
 			}
 			
 			
-			if (bg3 != null)
+			if (bgRight != null)
 			{
-				y = (float)System.Math.Ceiling((picSeek.Height - bg3.Height) / 2f);
-				e.Graphics.DrawImage(bg3, end, y);
+				y = (float)System.Math.Ceiling((picSeek.Height - bgRight.Height) / 2f);
+				e.Graphics.DrawImage(bgRight, end, y);
 			}
 		}
 		#endregion
