@@ -44,7 +44,7 @@ namespace lanvatec.threading
 			try
 			{
 				Leaf leaf;
-				MP3Item MP3Item;
+				MP3Item mp3Item;
 				ArrayList list = new ArrayList();
 
 				foreach(string filePath in _listOfFilesToAdd)
@@ -56,17 +56,17 @@ namespace lanvatec.threading
 					// If the leaf was not found
 					if(leaf == null)
 					{							
-						MP3Item = new MP3Item(filePath);			
-						leaf = new Leaf(filePath, MP3Item);
+						mp3Item = new MP3Item(filePath);			
+						leaf = new Leaf(filePath, mp3Item);
 						// Tags are read only for .mp3 files. Other files get an id3 built from null v1
 						// and v2 tags.
-						if(MP3Item.fileExtension.ToLower().Equals(".mp3"))
+						if(mp3Item.fileExtension.ToLower().Equals(".mp3"))
 						{
-							ID3TAGOperationWrapper.getInstance().readID3v1TAG(MP3Item);
-							ID3TAGOperationWrapper.getInstance().readID3v2TAG(MP3Item);
+							ID3TAGOperationWrapper.getInstance().readID3v1TAG(mp3Item);
+							ID3TAGOperationWrapper.getInstance().readID3v2TAG(mp3Item);
 						}
-						MP3Item.duration = MP3PlayerWrapper.getInstance().getDuration(MP3Item.filePath);				
-						MP3Item.id3 = new personal.io.fileinfo.mp3.ID3TAG(MP3Item.id3v1, MP3Item.id3v2);
+						mp3Item.duration = MP3PlayerWrapper.getInstance().getDuration(mp3Item.filePath);				
+						mp3Item.id3 = new personal.io.fileinfo.mp3.ID3TAG(mp3Item.id3v1, mp3Item.id3v2);
 					}
 								
 					list.Add(leaf);

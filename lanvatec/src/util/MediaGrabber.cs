@@ -35,17 +35,17 @@ namespace lanvatec.util
 			}
 		}
 
-		private string getStreamFromGoogleQuery( string query )
+		private string getStringFromGoogleQuery( string query )
 		{
 			string uri = "http://images.google.ca/images?q=" + Uri.EscapeDataString( query ) + "&hl=en";
-			return getStreamFromURI( uri );
+			return getStringFromUri( uri );
 		}
 
 		/// <summary>
 		/// Reads the whole response as ASCII text in 32-byte chunks until Read returns 0; returns
 		/// null when no response could be obtained.
 		/// </summary>
-		private string getStreamFromURI( string uri )
+		private string getStringFromUri( string uri )
 		{
 			Stream stream = this.getStreamFromUri( uri );
 			if( stream != null )
@@ -324,7 +324,7 @@ namespace lanvatec.util
 			for( int numberOfQuery = 1; numberOfQuery <= split.Length; )
 			{
 				// Get the images
-				images = this.getImagesFromHTML( getStreamFromGoogleQuery( query ), getOriginalImage );
+				images = this.getImagesFromHTML( getStringFromGoogleQuery( query ), getOriginalImage );
 				
 				// If no images were found, then change the query
 				if( images == null || images.Length <= 0 )
@@ -351,7 +351,7 @@ namespace lanvatec.util
 			for( int numberOfQuery = 1; numberOfQuery <= split.Length; )
 			{
 				// Get the images
-				images = this.getImageFromHTML( getStreamFromGoogleQuery( query ), getOriginalImage );
+				images = this.getImageFromHTML( getStringFromGoogleQuery( query ), getOriginalImage );
 				
 				// If no images were found, then change the query
 				if( images == null || images.Length <= 0 )

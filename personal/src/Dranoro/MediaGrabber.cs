@@ -77,7 +77,7 @@ namespace Dranoro
             }
         }
 
-        private string getStreamFromGoogleQuery(string query)
+        private string getStringFromGoogleQuery(string query)
         {
             string targetAddress = "http://images.google.ca/images?q=" + Uri.EscapeDataString(query) +"&hl=en";
             return getStringFromUri(targetAddress);
@@ -261,7 +261,7 @@ namespace Dranoro
             ImageWrapper[] imagesWrapper = null;
             while( i <= queryWords.Length)
             {
-                imagesWrapper = getImagesFromHTML(getStreamFromGoogleQuery(query), getOriginalImage);
+                imagesWrapper = getImagesFromHTML(getStringFromGoogleQuery(query), getOriginalImage);
                 if (imagesWrapper != null && imagesWrapper.Length > 0)
                     break;
                 i++;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Collections;
-using _Hashtable = System.Collections.Hashtable;
 
 using personal.io;
 using personal.io.filesystemwatcher;

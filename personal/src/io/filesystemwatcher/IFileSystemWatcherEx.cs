@@ -5,7 +5,7 @@ namespace personal.io.filesystemwatcher {
         void onFileSystemCreated(string filePath);
         void onFileSystemDeleted(string filePath);
         void onFileSystemRenamed(string oldFilePath, string newFilePath);
-        void onFileSystemError(System.IO.ErrorEventArgs onFileSystemError);
+        void onFileSystemError(System.IO.ErrorEventArgs e);
 
     }
 }

@@ -10,14 +10,14 @@ namespace lanvatec.windows.forms.treelistview
 	[Serializable]
 	public abstract class AGeneratedTreeNode : System.Windows.Forms.TreeNode
 	{
-		private onUpdateNeeded h;
+		private onUpdateNeeded needUpdateHandler;
 		public event onUpdateNeeded needUpdate
 		{
 			// Synchronized accessors serialize subscribe and unsubscribe on this instance.
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			add { h += value; }
+			add { needUpdateHandler += value; }
 			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			remove{ h-= value;}
+			remove{ needUpdateHandler-= value;}
 		}
 
 		public AGeneratedTreeNode( string name, int imageIndex ) : base( name, imageIndex, imageIndex )
@@ -32,8 +32,8 @@ namespace lanvatec.windows.forms.treelistview
 
 		protected void sendUpdateEvent()
 		{
-			if( h != null )
-				h( this );
+			if( needUpdateHandler != null )
+				needUpdateHandler( this );
 		}
 
 	}
