@@ -51,7 +51,7 @@ namespace personal.media {
         [NonSerialized]
         private double dCurrentPosition;
         [NonSerialized]
-        private Thread  t;
+        private Thread  timeThread;
 
         
         /// <summary>
@@ -64,10 +64,10 @@ namespace personal.media {
             this.dCurrentPosition   = 0;
 
             ThreadStart tStart = new ThreadStart(this.runTimeThread);
-            t = new Thread(tStart);
-            t.Name = "Initialize MP3Player";
-            t.Priority = ThreadPriority.Lowest;
-            t.Start();
+            timeThread = new Thread(tStart);
+            timeThread.Name = "Initialize MP3Player";
+            timeThread.Priority = ThreadPriority.Lowest;
+            timeThread.Start();
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace personal.media {
         }
         public void Kill() {
             try {
-                t.Abort();
+                timeThread.Abort();
             }
             catch (ThreadAbortException) {
             }
